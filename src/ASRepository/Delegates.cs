@@ -1,0 +1,4 @@
+namespace ASRepository
+{
+    public delegate void LanguageChangedEventHandler(object sender, LanguageChangedEventArgs e);
+}

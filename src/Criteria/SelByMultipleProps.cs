@@ -1,0 +1,86 @@
+using System;
+using System.Linq.Expressions;
+using System.Linq;
+using System.Reflection;
+
+namespace ASRepository.Criteria
+{
+    public class SelByMultipleProps<T> : ICriteria<T> where T : class
+    {
+        private string[] _propsNames;
+        private object[] _values;
+
+        public SelByMultipleProps(string[] propsNames, object[] values)
+        {
+            _propsNames = propsNames;
+            _values = values;
+        }
+
+        public IQueryable<T> BuildQueryOver(IQueryable<T> queryableBase)
+        {
+            System.Linq.IQueryable<T> queryReturn = null;
+            int length = _propsNames.Length;
+            int length2 = _values.Length;
+            if (length == length2)
+            {
+                // Build a lambda expression for each property = value
+                var parameterExpression = Expression.Parameter(typeof(T), "obj");
+                Expression lambExpression = null;
+                for (int i = 0; i < length; i++)
+                {
+                    //x => x.PropValueName == PropValue &&
+                    MemberExpression lhsExpression = Expression.Property(parameterExpression, _propsNames[i]);
+                    ConstantExpression rhsExpression = Expression.Constant(_values[i]);
+                    Expression compareLambExpression = lhsExpression;
+                    if (_values[i] != null)
+                    {
+                        compareLambExpression = Expression.Convert(lhsExpression, _values[i].GetType());
+                    }
+                    BinaryExpression expressionPropVal;
+                    if (_values[i] is string)
+                    {
+                        expressionPropVal = Expression.Equal(
+                                    Expression.Call(CompareStringIgnoreCase, compareLambExpression, rhsExpression,
+                                        Expression.Constant(true)),
+                                Expression.Constant(0));
+                    }
+                    else if (_values[i] is double || _values[i] is decimal || _values[i] is float)
+                    {
+                        double dblValue = Convert.ToDouble(_values[i]);
+                        var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
+                        var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
+                        var lhsLeftPartExpr = Expression.LessThan(
+                                    rhsLeftPartExpr,
+                                    compareLambExpression);
+                        var lhsRightPartExpr = Expression.LessThan(
+                                    compareLambExpression,
+                                    rhsRightPartExpr);
+                        expressionPropVal = Expression.And(
+                            lhsLeftPartExpr,
+                            lhsRightPartExpr);
+                    }
+                    else
+                    {
+                        expressionPropVal = Expression.Equal(compareLambExpression, rhsExpression);
+                    }
+                    if (lambExpression == null)
+                    {
+                        lambExpression = expressionPropVal;
+                    }
+                    else
+                    {
+                        lambExpression = Expression.And(lambExpression, expressionPropVal);
+                    }
+                }
+                var resultExpMask = Expression.Lambda<Func<T, bool>>(lambExpression, parameterExpression);
+                queryReturn = queryableBase.Where(resultExpMask);
+            }
+
+            return queryReturn;
+        }
+
+        private static readonly MethodInfo CompareStringIgnoreCase =
+            typeof(string).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).FirstOrDefault(mi => mi.Name == "Compare" && mi.GetParameters().Length == 3);
+
+    }
+}

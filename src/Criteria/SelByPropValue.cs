@@ -1,0 +1,92 @@
+using System;
+using System.Linq.Expressions;
+using System.Linq;
+using System.Reflection;
+
+namespace ASRepository.Criteria
+{
+    public class SelByPropValue<T, Y> : ICriteria<T>
+    {
+        private string _propName;
+        private Y _value;
+
+        public string PropName
+        {
+            get
+            {
+                return _propName;
+            }
+
+            set
+            {
+                _propName = value;
+            }
+        }
+        public Y Value
+        {
+            get
+            {
+                return _value;
+            }
+
+            set
+            {
+                _value = value;
+            }
+        }
+
+        public SelByPropValue(string strPropName, Y value)
+        {
+            _propName = strPropName;
+            _value = value;
+        }
+
+        public IQueryable<T> BuildQueryOver(IQueryable<T> queryableBase)
+        {
+            var parameterExpression = Expression.Parameter(typeof(T), "obj");
+            //x => x.PropValueName == PropValue
+            MemberExpression lhsExpression = Expression.Property(parameterExpression, _propName);
+            ConstantExpression rhsExpression = Expression.Constant(_value);
+            Expression compareLambExpression = lhsExpression;
+            if (_value != null)
+            {
+                compareLambExpression = Expression.Convert(lhsExpression, _value.GetType());
+            }
+
+            BinaryExpression filterExpression;
+            if (_value is string)
+            {
+                filterExpression = Expression.Equal(
+                            Expression.Call(CompareStringIgnoreCase, compareLambExpression, rhsExpression,
+                                Expression.Constant(true)),
+                        Expression.Constant(0));
+            }
+            else if (_value is double || _value is decimal || _value is float)
+            {
+                double dblValue = Convert.ToDouble(_value);
+                var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
+                var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
+                var lhsLeftPartExpr = Expression.LessThan(
+                            rhsLeftPartExpr,
+                            compareLambExpression);
+                var lhsRightPartExpr = Expression.LessThan(
+                            compareLambExpression,
+                            rhsRightPartExpr);
+                filterExpression = Expression.And(
+                    lhsLeftPartExpr,
+                    lhsRightPartExpr);
+            }
+            else
+            {
+                filterExpression = Expression.Equal(compareLambExpression, rhsExpression);
+            }
+
+            var resultExpMask = Expression.Lambda<Func<T, bool>>(filterExpression, parameterExpression);
+            return queryableBase.Where(resultExpMask);
+        }
+
+        private static readonly MethodInfo CompareStringIgnoreCase =
+            typeof(string).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).FirstOrDefault(mi => mi.Name == "Compare" && mi.GetParameters().Length == 3);
+
+    }
+}

@@ -1,0 +1,9 @@
+using System.Linq;
+
+namespace ASRepository
+{
+    public interface ICriteria<T>
+    {
+        IQueryable<T> BuildQueryOver(IQueryable<T> queryableBase);
+    }
+}

@@ -1,0 +1,68 @@
+using ASRepository.Localization;
+using ASDataObjects.AstorBase;
+using ASDataObjects.AstorProfiles;
+using System;
+using System.Data.Common;
+using System.Data.Entity;
+
+namespace ASRepository.Impl
+{
+    class ProfilesDb: ASDbContext
+    {
+        public ProfilesDb(DbConnection dbConn)
+            :base(dbConn)
+        {
+
+        }
+        public ProfilesDb(DbConnection dbConn, System.Data.Entity.Infrastructure.DbCompiledModel dcm)
+            : base(dbConn,dcm)
+        {
+
+        }
+
+        private static void AddLocalization(DbModelBuilder modelBuilder)
+        {
+            String propName = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileMasterTable", "RunName");
+            modelBuilder.Entity<ProfileMasterTable>().Property(p => p.RunName).HasColumnName(propName);
+            String propName1 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "CompoundMasterTable", "CompoundClassRunName");
+            modelBuilder.Entity<CompoundMasterTable>().Property(p => p.CompoundClassRunName).HasColumnName(propName1);
+            String propName2 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamicClassDesc", "ClassDesc");
+            modelBuilder.Entity<ProfileDynamicClassDesc>().Property(p => p.ClassDesc).HasColumnName(propName2);
+            String propName3 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamicSubtype", "Description");
+            modelBuilder.Entity<ProfileDynamicSubtype>().Property(p => p.Description).HasColumnName(propName3);
+            String propName4 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamic", "ClassDesc");
+            modelBuilder.Entity<ProfileDynamic>().Property(p => p.ClassDesc).HasColumnName(propName4);
+            String propName5 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileShapeRunName", "RunName");
+            modelBuilder.Entity<ProfileShapeRunName>().Property(p => p.RunName).HasColumnName(propName5);
+            String propName6 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileSubtypes", "Description");
+            modelBuilder.Entity<ProfileSubtype>().Property(p => p.Description).HasColumnName(propName6);
+            
+                
+        }
+        public override void BuildModel(DbModelBuilder modelBuilder)
+        {
+            modelBuilder.Entity<INFO>();
+            modelBuilder.Entity<CompoundMasterTable>();
+            modelBuilder.Entity<ColdRolledOwner>();
+            modelBuilder.Entity<SectionBehaviour>();
+            modelBuilder.Entity<SectionBehaviourAssignment>();
+            modelBuilder.Entity<ProfileTypeClassDefinition>();
+            modelBuilder.Entity<ProfileSubtype>();
+            modelBuilder.Entity<ProfileMasterTable>();
+            modelBuilder.Entity<ProfileShapeRunName>();
+            modelBuilder.Entity<ProfileDynamicSubtype>();
+            modelBuilder.Entity<ProfileDynamic>();
+            modelBuilder.Entity<ProfileDynamicClassDesc>();
+            modelBuilder.Entity<ExtnamesToIntname>();
+            modelBuilder.Entity<RevitASProfileConversion>();
+            modelBuilder.Entity<ProfileDynamicSubtype>().HasMany(e => e.ProfileDynamics).WithOptional(e => e.ProfileDynamicSubtype)
+                .HasForeignKey(e => e.DynClassSubType);
+            Database.SetInitializer<ProfilesDb>(RepositorySettings.Instance.Initializer);
+        }
+
+        protected override void OnModelCreating(DbModelBuilder modelBuilder)
+        {
+            BuildModel(modelBuilder);
+        }
+    }
+}
