@@ -1,4 +1,3 @@
-using Autodesk.AdvanceSteel.DotNetRoots.Lockable;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -8,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using ASRepository.Utility;
 using Settings = Autodesk.AdvanceSteel.ASSettings.ASSettingsHandler;
 using Paths = Autodesk.AdvanceSteel.ASSettings.ASSettingsUtils;
 
@@ -156,7 +154,7 @@ namespace ASRepository
 
     static public bool DoesTableExists(eDatabase db, string tableName)
     {
-      if (db <= eDatabase.kNotSpecified || db >= eDatabase.kMaxDBs)
+      if (db < eDatabase.kBase || db >= eDatabase.kMaxDBs)
       {
         return false;
       }
@@ -196,7 +194,7 @@ namespace ASRepository
     static public bool DoesTableExistsNoCache(eDatabase db, string tableName)
     {
       bool retval = false;
-      if (db > eDatabase.kNotSpecified && db < eDatabase.kMaxDBs)
+      if (db >= eDatabase.kBase && db < eDatabase.kMaxDBs)
       {
         try
         {

@@ -1,4 +1,8 @@
 namespace ASRepository
 {
     public delegate void LanguageChangedEventHandler(object sender, LanguageChangedEventArgs e);
+
+    public class LanguageChangedEventArgs : System.EventArgs
+    {
+    }
 }

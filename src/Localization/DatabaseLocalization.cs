@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Diagnostics;
-using ASDataObjects;
+using AstorBase = ASDataObjects.AstorBase;
 using Autodesk.AdvanceSteel.ASSettings;
 
 namespace ASRepository.Localization

@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.Data.Common;
 using System.Data.Entity.Infrastructure;
 using System.Data.Entity;
@@ -5,46 +7,59 @@ using System.Linq.Expressions;
 using System.Data.Entity.ModelConfiguration.Conventions;
 using System.Data.Entity.Infrastructure.Interception;
 using ASDataObjects.AstorBase;
-using ASDataObjects.MembersDatabase;
 using ASDataObjects.AstorRules;
-using ASDataObjects.AstorSTD;
-using ASDataObjects.AstorCnC;
-using ASDataObjects.AstorAWP;
-using ASDataObjects.AstorPRF;
-using ASDataObjects.AstorKISS;
-using ASDataObjects.AstorGTC;
-using ASDataObjects.AstorProp;
-using ASDataObjects.AstorElax;
-using ASDataObjects.AstorCNT;
 using ASDataObjects.AstorGratings;
-using ASDataObjects.AstorCSH;
-using ASDataObjects.QueryRule;
-using ASDataObjects.Client;
-using ASDataObjects.Inspection;
-using ASDataObjects.InspectionRecord;
-using ASDataObjects.Baustein;
-using ASDataObjects.StairRailing;
-using ASDataObjects.Access;
-using ASDataObjects.MembersDatabase.ExtraProperties.Calibrations;
-using ASDataObjects.MembersDatabase.ExtraProperties.Status;
-using ASDataObjects.MembersDatabase.ExtraProperties.SecondOperation;
-using ASDataObjects.MembersDatabase.ExtraProperties.ExtData;
-using ASDataObjects.AstorCustommer;
-using ASDataObjects.Dep4Beam;
-using ASDataObjects.Log;
-using ASDataObjects.Settings;
-using ASDataObjects.Software;
-using ASDataObjects.Progress;
-using ASDataObjects.MachineData;
-using ASDataObjects.Forms;
-using ASDataObjects.DrillLine;
-using ASDataObjects.DTViewer;
-using ASDataObjects.ProcessQueue;
-using ASDataObjects.AliasesSB;
 using ASDataObjects.GTCMapping;
+using Autodesk.AdvanceSteel.ASSettings;
 
 namespace ASRepository.Impl
 {
+    /// <summary>
+    /// Makes the context of a database; each model is built once per installed language and kept in DatabaseCompiledModelCache
+    /// </summary>
+    public static class ContextBuilder
+    {
+        private static readonly Dictionary<eDatabase, Func<DbConnection, DbCompiledModel, ASDbContext>> s_contexts = new Dictionary<eDatabase, Func<DbConnection, DbCompiledModel, ASDbContext>>
+        {
+            { eDatabase.kBase, (c, m) => m == null ? new BaseDb(c) : new BaseDb(c, m) },
+            { eDatabase.kPrompts, (c, m) => m == null ? new PromptsDb(c) : new PromptsDb(c, m) },
+            { eDatabase.kAddin, (c, m) => m == null ? new AddinDb(c) : new AddinDb(c, m) },
+            { eDatabase.kCustom, (c, m) => m == null ? new AddinDb(c) : new AddinDb(c, m) },
+            { eDatabase.kBitmaps, (c, m) => m == null ? new BitmapsDb(c) : new BitmapsDb(c, m) },
+            { eDatabase.kDetails, (c, m) => m == null ? new DetailsDb(c) : new DetailsDb(c, m) },
+            { eDatabase.kDetailsCurrent, (c, m) => m == null ? new DetailsDb(c) : new DetailsDb(c, m) },
+            { eDatabase.kDetailsBase, (c, m) => m == null ? new DetailsBaseDb(c) : new DetailsBaseDb(c, m) },
+            { eDatabase.kGratings, (c, m) => m == null ? new GratingsDb(c) : new GratingsDb(c, m) },
+            { eDatabase.kJointsCalculation, (c, m) => m == null ? new JointsCalculationDb(c) : new JointsCalculationDb(c, m) },
+            { eDatabase.kKernelEnvironment, (c, m) => m == null ? new KernelEnvironmentDb(c) : new KernelEnvironmentDb(c, m) },
+            { eDatabase.kProfiles, (c, m) => m == null ? new ProfilesDb(c) : new ProfilesDb(c, m) },
+            { eDatabase.kCurrentProject, (c, m) => m == null ? new CurrentProjectDb(c) : new CurrentProjectDb(c, m) },
+            { eDatabase.kRules, (c, m) => m == null ? new RulesDb(c) : new RulesDb(c, m) },
+            { eDatabase.kSettings, (c, m) => m == null ? new DefaultsDb(c) : new DefaultsDb(c, m) },
+            { eDatabase.kGTCMapping, (c, m) => m == null ? new GTCMappingDb(c) : new GTCMappingDb(c, m) },
+            { eDatabase.kProject, (c, m) => m == null ? new ProjectDb(c) : new ProjectDb(c, m) },
+        };
+
+        public static ASDbContext CreateContext(eDatabase db, DbConnection connection)
+        {
+            Func<DbConnection, DbCompiledModel, ASDbContext> create = s_contexts[db];
+            var key = new DatabaseCompiledModelCacheKey((eLanguageID)ASSettingsUtils.InstalledLanguageID, db);
+            DbCompiledModel model;
+            lock (DatabaseCompiledModelCache.baseModels)
+            {
+                if (!DatabaseCompiledModelCache.baseModels.TryGetValue(key, out model))
+                {
+                    ASDbContext context = create(connection, null);
+                    var modelBuilder = new DbModelBuilder();
+                    context.BuildModel(modelBuilder);
+                    model = modelBuilder.Build(connection).Compile();
+                    DatabaseCompiledModelCache.baseModels.Add(key, model);
+                }
+            }
+            return create(connection, model);
+        }
+    }
+
     public class DSNGenericModelBuilder {
         public static void BuildAutoConnectionModel(DbModelBuilder modelBuilder)
         {
@@ -74,7 +89,7 @@ namespace ASRepository.Impl
 
             modelBuilder.Entity<AutoConnectionConnectionZone>().HasMany(e => e.AutoConnectionCategoriesItemsDescs).WithOptional(e => e.AutoConnectionConnectionZone).HasForeignKey(e => e.ConnectionZone);
             modelBuilder.Entity<AutoConnectionGeomCondition>().HasMany(e => e.AutoConnectionInputObjectCondItems).WithOptional(e => e.AutoConnectionGeomCondition).HasForeignKey(e => e.Condition);
-            modelBuilder.Entity<AutoConnectionGeomCondition>().HasMany(e => e.AutoConnectionInputObjectCondItems1).WithOptional(e => e.AutoConnectionGeomCondition).HasForeignKey(e => e.Condition);
+            modelBuilder.Entity<AutoConnectionGeomCondition>().HasMany(e => e.AutoConnectionInputObjectCondItems1).WithOptional(e => e.AutoConnectionGeomCondition1).HasForeignKey(e => e.Condition1);
             modelBuilder.Entity<AutoConnectionGeomConditionsBase>().HasMany(e => e.AutoConnectionGeomConditions).WithOptional(e => e.AutoConnectionGeomConditionsBase).HasForeignKey(e => e.CondType);
             modelBuilder.Entity<AutoConnectionGeomConditionsBaseMainMemberConn>().HasMany(e => e.AutoConnectionGeomConditions).WithOptional(e => e.AutoConnectionGeomConditionsBaseMainMemberConn).HasForeignKey(e => e.MainMemberConnection);
             modelBuilder.Entity<AutoConnectionGeomConditionsBaseRelPos>().HasMany(e => e.AutoConnectionGeomConditions).WithOptional(e => e.AutoConnectionGeomConditionsBaseRelPos).HasForeignKey(e => e.RelativePosition);

@@ -19,7 +19,8 @@ namespace ASRepository
         kDetailsCurrent = 14,
         kProject = 15,
         kCustom = 16,
-        kNotSpecified = 17
+        kNotSpecified = 17,
+        kMaxDBs = 17
     }
 
     public enum eDatabaseType

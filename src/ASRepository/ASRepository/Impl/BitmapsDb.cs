@@ -1,6 +1,7 @@
 using ASDataObjects.AstorBase;
 using ASDataObjects.AstorBitmaps;
 using System.Data.Common;
+using System.Data.Entity;
 
 namespace ASRepository.Impl
 {

@@ -2,6 +2,7 @@ using ASDataObjects;
 using ASDataObjects.AstorBase;
 using ASDataObjects.AstorProject;
 using System.Data.Common;
+using System.Data.Entity;
 
 namespace ASRepository.Impl
 {

@@ -5,9 +5,7 @@ using System.Data.Entity.Migrations;
 using System.Data.Entity.Infrastructure;
 using System.Linq.Expressions;
 
-using ASDBHandler;
 using ASRepository;
-using ASSettings;
 using ASDataObjects.AstorBase;
 
 namespace ASRepository.Impl

@@ -57,6 +57,7 @@ namespace ASRepository.Impl
             modelBuilder.Entity<RevitASProfileConversion>();
             modelBuilder.Entity<ProfileDynamicSubtype>().HasMany(e => e.ProfileDynamics).WithOptional(e => e.ProfileDynamicSubtype)
                 .HasForeignKey(e => e.DynClassSubType);
+            AddLocalization(modelBuilder);
             Database.SetInitializer<ProfilesDb>(RepositorySettings.Instance.Initializer);
         }
 

@@ -1,5 +1,3 @@
-using ASSettings;
-
 namespace ASRepository.Patch
 {
     public class PatchInfo
