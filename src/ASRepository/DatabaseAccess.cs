@@ -387,7 +387,7 @@ namespace ASRepository
             comm.CommandText = sel.ToString();
             comm.Parameters.AddRange(params_.Values.ToArray());
 
-            var dr = comm.ExecuteReader();
+            using var dr = comm.ExecuteReader();
             if (dr.HasRows)
             {
               dr.Read();
@@ -1541,6 +1541,7 @@ namespace ASRepository
               commBuild.DataAdapter = targetAdapter;
               targetAdapter.InsertCommand = commBuild.GetInsertCommand();
               targetAdapter.Update(table);
+              commBuild.DataAdapter = null;
             }
           }
         }
@@ -1561,6 +1562,7 @@ namespace ASRepository
         {
           commBuild.DataAdapter = adapter;
           adapter.Fill(retTable);
+          commBuild.DataAdapter = null;
         }
       }
 

@@ -122,9 +122,13 @@ namespace ASRepository
             return _connectionStrings.TryGetValue(db, out connStr) ? connStr : string.Empty;
         }
 
+        /// <summary>
+        /// The tables cached for db were those of the database it pointed at: they are dropped
+        /// </summary>
         public void SetConnectionString(eDatabase db, string connStr)
         {
             _connectionStrings[db] = connStr;
+            DatabaseAccess.resetCache(db);
         }
 
         public string GetDatabasePath(eDatabase db)

@@ -23,7 +23,7 @@ namespace ASRepository.Tests
     }
 
     /// <summary>
-    /// A fresh database file of the engine, set as db's database; the table caches of db are dropped
+    /// A fresh database file of the engine, set as db's database
     /// </summary>
     public sealed class TestDatabase : IDisposable
     {
@@ -35,7 +35,6 @@ namespace ASRepository.Tests
             Path_ = Path.Combine(Folder, db + "." + Engine.GetDatabaseFileExtension());
             Engine.CreateDatabaseFile(new DbFile(Path_), eDatabaseType.kBlank);
             Engine.SetConnection(db, new DbFile(Path_));
-            DatabaseAccess.resetCache(db);
         }
 
         public static IDatabase Engine => DatabaseFactory.CreateDatabase();
