@@ -19,44 +19,44 @@ namespace ASRepository.Impl
     /// </summary>
     public static class ContextBuilder
     {
-        private static readonly Dictionary<eDatabase, Func<DbConnection, DbCompiledModel, ASDbContext>> s_contexts = new Dictionary<eDatabase, Func<DbConnection, DbCompiledModel, ASDbContext>>
+        private static readonly Dictionary<eDatabase, Type> s_contexts = new Dictionary<eDatabase, Type>
         {
-            { eDatabase.kBase, (c, m) => m == null ? new BaseDb(c) : new BaseDb(c, m) },
-            { eDatabase.kPrompts, (c, m) => m == null ? new PromptsDb(c) : new PromptsDb(c, m) },
-            { eDatabase.kAddin, (c, m) => m == null ? new AddinDb(c) : new AddinDb(c, m) },
-            { eDatabase.kCustom, (c, m) => m == null ? new AddinDb(c) : new AddinDb(c, m) },
-            { eDatabase.kBitmaps, (c, m) => m == null ? new BitmapsDb(c) : new BitmapsDb(c, m) },
-            { eDatabase.kDetails, (c, m) => m == null ? new DetailsDb(c) : new DetailsDb(c, m) },
-            { eDatabase.kDetailsCurrent, (c, m) => m == null ? new DetailsDb(c) : new DetailsDb(c, m) },
-            { eDatabase.kDetailsBase, (c, m) => m == null ? new DetailsBaseDb(c) : new DetailsBaseDb(c, m) },
-            { eDatabase.kGratings, (c, m) => m == null ? new GratingsDb(c) : new GratingsDb(c, m) },
-            { eDatabase.kJointsCalculation, (c, m) => m == null ? new JointsCalculationDb(c) : new JointsCalculationDb(c, m) },
-            { eDatabase.kKernelEnvironment, (c, m) => m == null ? new KernelEnvironmentDb(c) : new KernelEnvironmentDb(c, m) },
-            { eDatabase.kProfiles, (c, m) => m == null ? new ProfilesDb(c) : new ProfilesDb(c, m) },
-            { eDatabase.kCurrentProject, (c, m) => m == null ? new CurrentProjectDb(c) : new CurrentProjectDb(c, m) },
-            { eDatabase.kRules, (c, m) => m == null ? new RulesDb(c) : new RulesDb(c, m) },
-            { eDatabase.kSettings, (c, m) => m == null ? new DefaultsDb(c) : new DefaultsDb(c, m) },
-            { eDatabase.kGTCMapping, (c, m) => m == null ? new GTCMappingDb(c) : new GTCMappingDb(c, m) },
-            { eDatabase.kProject, (c, m) => m == null ? new ProjectDb(c) : new ProjectDb(c, m) },
+            { eDatabase.kBase, typeof(BaseDb) },
+            { eDatabase.kPrompts, typeof(PromptsDb) },
+            { eDatabase.kAddin, typeof(AddinDb) },
+            { eDatabase.kCustom, typeof(AddinDb) },
+            { eDatabase.kBitmaps, typeof(BitmapsDb) },
+            { eDatabase.kDetails, typeof(DetailsDb) },
+            { eDatabase.kDetailsCurrent, typeof(DetailsDb) },
+            { eDatabase.kDetailsBase, typeof(DetailsBaseDb) },
+            { eDatabase.kGratings, typeof(GratingsDb) },
+            { eDatabase.kJointsCalculation, typeof(JointsCalculationDb) },
+            { eDatabase.kKernelEnvironment, typeof(KernelEnvironmentDb) },
+            { eDatabase.kProfiles, typeof(ProfilesDb) },
+            { eDatabase.kCurrentProject, typeof(CurrentProjectDb) },
+            { eDatabase.kRules, typeof(RulesDb) },
+            { eDatabase.kSettings, typeof(DefaultsDb) },
+            { eDatabase.kGTCMapping, typeof(GTCMappingDb) },
+            { eDatabase.kProject, typeof(ProjectDb) },
         };
 
         public static ASDbContext CreateContext(eDatabase db, DbConnection connection)
         {
-            Func<DbConnection, DbCompiledModel, ASDbContext> create = s_contexts[db];
+            Type contextType = s_contexts[db];
             var key = new DatabaseCompiledModelCacheKey((eLanguageID)ASSettingsUtils.InstalledLanguageID, db);
             DbCompiledModel model;
             lock (DatabaseCompiledModelCache.baseModels)
             {
                 if (!DatabaseCompiledModelCache.baseModels.TryGetValue(key, out model))
                 {
-                    ASDbContext context = create(connection, null);
+                    var context = (ASDbContext)Activator.CreateInstance(contextType, connection);
                     var modelBuilder = new DbModelBuilder();
                     context.BuildModel(modelBuilder);
                     model = modelBuilder.Build(connection).Compile();
                     DatabaseCompiledModelCache.baseModels.Add(key, model);
                 }
             }
-            return create(connection, model);
+            return (ASDbContext)Activator.CreateInstance(contextType, connection, model);
         }
     }
 
