@@ -29,12 +29,12 @@ namespace ASRepository
 
         public DbConnection CreateConnection(eDatabase db)
         {
-            return new SQLiteConnection(GetConnectionString(db));
+            return ConnectionToExistingFile(GetConnectionString(db));
         }
 
         public DbConnection CreateConnection(DbFile file)
         {
-            return new SQLiteConnection(GetFileConnectionString(file.Path));
+            return ConnectionToExistingFile(GetFileConnectionString(file.Path));
         }
 
         public int TestConnection(eDatabase db, ref string exceptionMessage)
@@ -314,6 +314,15 @@ namespace ASRepository
         private static string GetFileConnectionString(string path)
         {
             return new SQLiteConnectionStringBuilder { DataSource = path }.ConnectionString;
+        }
+
+        /// <summary>
+        /// SQLite makes an empty database where a missing file is opened; the engine's connections fail then,
+        /// as those of the engine that this code was written for do
+        /// </summary>
+        private static SQLiteConnection ConnectionToExistingFile(string connectionString)
+        {
+            return new SQLiteConnection(new SQLiteConnectionStringBuilder(connectionString) { FailIfMissing = true }.ConnectionString);
         }
 
         private static string Quote(string name)

@@ -41,8 +41,6 @@ namespace MdbConverter
                         || !header.AsSpan().SequenceEqual(SQLiteHeader))
                         return Fail("source is not a SQLite database (Access files are not converted by this stand-in): " + source);
                 }
-                if (string.Equals(Path.GetFullPath(source), Path.GetFullPath(target), StringComparison.Ordinal))
-                    return Fail("source and target are the same file: " + source);
                 File.Copy(source, target, true);
             }
             catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)

@@ -67,9 +67,11 @@ namespace ASRepository.Tests
 
                 string message = null;
                 Assert.Equal(0, Engine.TestConnection(eDatabase.kCustom, ref message));
-                Engine.SetConnectionString(eDatabase.kCustom, "Data Source=" + Path.Combine(test.Folder, "missing.db") + ";FailIfMissing=True");
+                string missing = Path.Combine(test.Folder, "missing.db");
+                Engine.SetConnection(eDatabase.kCustom, new DbFile(missing));
                 Assert.NotEqual(0, Engine.TestConnection(eDatabase.kCustom, ref message));
                 Assert.False(string.IsNullOrEmpty(message));
+                Assert.False(File.Exists(missing));
 
                 // the connection string read back points the database at the same file
                 Engine.SetConnection(eDatabase.kCustom, new DbFile(path));

@@ -92,7 +92,7 @@ namespace ASRepository.Tests
                     Assert.Equal(oldFile, DatabaseMigration.CreateDBBackupForOldSQLVersions(oldFile));
                     Assert.False(File.Exists(oldBackup));
 
-                    TestDatabase.Engine.SetConnection(eDatabase.kCustom, new DbFile(Path.Combine(test.Folder, "missing", "x.db")));
+                    TestDatabase.Engine.SetConnection(eDatabase.kCustom, new DbFile(Path.Combine(test.Folder, "missing.db")));
                     // the connection fails but the file is of the engine: no backup
                     Assert.Equal(test.Path_, DatabaseMigration.CreateDBBackupForOldSQLVersions(test.Path_));
                     Assert.False(File.Exists(newBackup));
