@@ -587,6 +587,7 @@ namespace ASRepository
         string query = @"update {0} set {1} = {2} where {3} = {4}";
         var strSQLStat = string.Format(query, QuoteName(tablename), QuoteName(columnName), strData, QuoteName(keyColumnName), key);
         bRetOk = ExecuteSQLStatement(db, strSQLStat);
+        resetDataCache(db, tablename);
       }
       return bRetOk;
     }
@@ -932,7 +933,7 @@ namespace ASRepository
               if (dr.HasRows)
               {
                 var t = new DataTable();
-                t.Load(dr);
+                RowsLoader.Load(t, dr);
 
                 rows = new DataRow[t.Rows.Count];
                 t.Rows.CopyTo(rows, 0);
@@ -1032,7 +1033,7 @@ namespace ASRepository
               if (reader.HasRows)
               {
                 var t = new DataTable();
-                t.Load(reader);
+                RowsLoader.Load(t, reader);
 
                 rows = new DataRow[t.Rows.Count];
                 t.Rows.CopyTo(rows, 0);
@@ -1342,7 +1343,7 @@ namespace ASRepository
               if (dr.HasRows)
               {
                 DataTable t = new DataTable();
-                t.Load(dr);
+                RowsLoader.Load(t, dr);
 
                 if (nColumn < t.Columns.Count)
                 {
@@ -1813,6 +1814,18 @@ namespace ASRepository
       else
       {
         str = "'" + str.Replace("'", "''") + "'";
+      }
+    }
+
+    /// <summary>
+    /// Every row of the reader: DataTable.Load makes the columns that the reader marks as key the table's key and merges
+    /// the rows that share it, and System.Data.SQLite marks each key column that a query reads. A fill adds no key.
+    /// </summary>
+    private class RowsLoader : DataAdapter
+    {
+      static public void Load(DataTable table, DbDataReader reader)
+      {
+        new RowsLoader().Fill(table, reader);
       }
     }
     #endregion

@@ -327,6 +327,10 @@ namespace ASRepository.Tests
                 Assert.True(DatabaseAccess.GetTableColumnValue(eDatabase.kBase, "Coats", "Key", 1, 1, out value));
                 Assert.Equal("Green", value);
 
+                Assert.True(DatabaseAccess.SetTableColumnValue(eDatabase.kBase, "Coats", "Key", "1", 1, "Lacquer"));
+                Assert.True(DatabaseAccess.GetTableColumnValue(eDatabase.kBase, "Coats", "Key", 1, 1, out value));
+                Assert.Equal("Lacquer", value);
+
                 object key = null;
                 Assert.True(DatabaseAccess.AppendNewLine(eDatabase.kBase, "Coats", ref key, false));
                 object[] values;
@@ -399,6 +403,24 @@ namespace ASRepository.Tests
                 conditions["Height"].Clear();
                 Assert.True(DatabaseAccess.GetTableValuesByCondition(eDatabase.kBase, (string)null, "Profiles", conditions, out rows, new List<string> { "Height" }));
                 Assert.Equal(new object[] { 1, 4 }, rows.Select(r => r["Key"]));
+            }
+        }
+
+        [Fact]
+        public void RowQueries_KeepEveryRow_WhenTheySelectPartOfACompositeKey()
+        {
+            using (var test = new TestDatabase(eDatabase.kBase))
+            {
+                test.Execute("CREATE TABLE [Bolts] ([Standard] varchar(32), [Diameter] float, [Length] float, [Name] varchar(20), PRIMARY KEY ([Standard], [Diameter], [Length]))");
+                test.Execute("INSERT INTO [Bolts] VALUES ('DIN 933', 12, 40, 'a'), ('DIN 933', 12, 50, 'b'), ('DIN 933', 16, 40, 'c'), ('ISO 4017', 12, 40, 'd')");
+
+                DataRow[] rows;
+                Assert.True(DatabaseAccess.GetTableValues(eDatabase.kBase, "SELECT [Diameter], [Name] FROM [Bolts] WHERE [Standard] = 'DIN 933' ORDER BY [Name]", out rows));
+                Assert.Equal(new object[] { "a", "b", "c" }, rows.Select(r => r["Name"]));
+
+                var conditions = new Dictionary<string, List<object>> { { "Name", new List<object> { "a", "d" } } };
+                Assert.True(DatabaseAccess.GetTableValuesByCondition(eDatabase.kBase, new List<string> { "Diameter", "Length" }, "Bolts", conditions, out rows));
+                Assert.Equal(2, rows.Length);
             }
         }
 
