@@ -43,11 +43,11 @@ namespace ASRepository
       }
       else if (dataType == "time" || dataType == "timestamp")
       {
-        retval = DateTime.Now.TimeOfDay.ToString(@"HH: MM:ss", DateTimeFormatInfo.InvariantInfo);
+        retval = DateTime.Now.TimeOfDay.ToString(@"hh\:mm\:ss", DateTimeFormatInfo.InvariantInfo);
       }
       else if (dataType == "date" || dataType == "datetime")
       {
-        retval = DateTime.Now.ToString(@"yyyy-MM-dd HH:MM:ss", DateTimeFormatInfo.InvariantInfo);
+        retval = DateTime.Now.ToString(@"yyyy-MM-dd HH:mm:ss", DateTimeFormatInfo.InvariantInfo);
       }
       else if (dataType == "char")
       {
@@ -545,7 +545,7 @@ namespace ASRepository
           int? maxDataLength = rows[iColumn]["CHARACTER_MAXIMUM_LENGTH"] as int?;
           if (maxDataLength != null && maxDataLength > 0 && dataString.Length > maxDataLength)
           {
-            dataString = dataString.Substring(0, maxDataLength.Value - 1);
+            dataString = dataString.Substring(0, maxDataLength.Value);
           }
 
           strData = string.Format("N'{0}'", dataString.Replace("'", "''"));
@@ -891,12 +891,12 @@ namespace ASRepository
         {
           strValue.Append(
               (columnValue[i] is DBNull) ? "NULL" :
-              ((DateTime)columnValue[i]).ToString(@"yyyy-MM-dd HH:MM:ss", DateTimeFormatInfo.InvariantInfo)
+              "'" + ((DateTime)columnValue[i]).ToString(@"yyyy-MM-dd HH:mm:ss", DateTimeFormatInfo.InvariantInfo) + "'"
           );
         }
         else
         {
-          strValue.Append(String.Format(CultureInfo.InvariantCulture, "{0}", (columnValue[i] is DBNull) ? "NULL" : columnValue[i]));
+          strValue.Append(String.Format(CultureInfo.InvariantCulture, "{0}", (columnValue[i] is DBNull || columnValue[i] == null) ? "NULL" : columnValue[i]));
         }
       }
 
@@ -1275,7 +1275,7 @@ namespace ASRepository
         {
           retVal = false;
           string sel = whereClause;
-          DataRow[] rows = cache.Select(sel);
+          DataRow[] rows = cache.Select(sel, orderByClause);
           if (rows.Length > 0 && rows[0].ItemArray.Count() > nColumn)
           {
             values = new object[rows.Length];
@@ -1707,6 +1707,7 @@ namespace ASRepository
           catch (DbException)
           {
             transaction.Rollback();
+            throw;
           }
         }
       }
@@ -1728,6 +1729,8 @@ namespace ASRepository
 
           var keys = columnsToUpdate.Where(c => c.IsKey).ToList();
           var colsNoKeys = columnsToUpdate.Except(keys).Where(c => !c.AutoIncrement).ToList();
+          // a table without a key: a row is the one with all the same values, as DeleteTableRows takes it
+          if (keys.Count == 0) keys = colsNoKeys;
           // Where clause
           StringBuilder selComm = new StringBuilder();
           selComm.Append(string.Format("UPDATE {0}", commBuild.QuoteIdentifier(targetTable)));

@@ -11,7 +11,7 @@ namespace ASRepository
         public static void LogException(string logFile, Exception exception, object context)
         {
             string path = Path.Combine(Path.GetTempPath(), logFile);
-            File.AppendAllText(path, string.Format("{0:u} {1}{2}{3}", DateTime.Now, context != null ? context + ": " : "", exception, Environment.NewLine));
+            File.AppendAllText(path, string.Format("{0:u} {1}{2}{3}", DateTime.UtcNow, context != null ? context + ": " : "", exception, Environment.NewLine));
         }
     }
 }

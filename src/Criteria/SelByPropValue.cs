@@ -64,6 +64,8 @@ namespace ASRepository.Criteria
             else if (_value is double || _value is decimal || _value is float)
             {
                 double dblValue = Convert.ToDouble(_value);
+                // compared as doubles, whatever the numeric type of the value
+                compareLambExpression = Expression.Convert(lhsExpression, typeof(double));
                 var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
                 var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
                 var lhsLeftPartExpr = Expression.LessThan(
@@ -86,7 +88,7 @@ namespace ASRepository.Criteria
         }
 
         private static readonly MethodInfo CompareStringIgnoreCase =
-            typeof(string).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).FirstOrDefault(mi => mi.Name == "Compare" && mi.GetParameters().Length == 3);
+            typeof(string).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).FirstOrDefault(mi => mi.Name == "Compare" && mi.GetParameters().Length == 3 && mi.GetParameters()[2].ParameterType == typeof(bool));
 
     }
 }

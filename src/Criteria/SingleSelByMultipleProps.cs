@@ -45,6 +45,8 @@ namespace ASRepository.Criteria
                     else if (_values[i] is double || _values[i] is decimal || _values[i] is float)
                     {
                         double dblValue = Convert.ToDouble(_values[i]);
+                        // compared as doubles, whatever the numeric type of the value
+                        compareLambExpression = Expression.Convert(lhsExpression, typeof(double));
                         var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
                         var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
                         var lhsLeftPartExpr = Expression.LessThan(
@@ -78,7 +80,7 @@ namespace ASRepository.Criteria
         }
 
         private static readonly MethodInfo CompareStringIgnoreCase =
-            typeof(string).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).FirstOrDefault(mi => mi.Name == "Compare" && mi.GetParameters().Length == 3);
+            typeof(string).GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy).FirstOrDefault(mi => mi.Name == "Compare" && mi.GetParameters().Length == 3 && mi.GetParameters()[2].ParameterType == typeof(bool));
 
     }
 }

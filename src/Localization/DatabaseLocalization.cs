@@ -159,7 +159,7 @@ namespace ASRepository.Localization
             info.Arguments = '\"' + targetDbFile + "\" /Execute " + GetLanguageIndexInInfo();
             info.CreateNoWindow = true;
             info.UseShellExecute = true;
-            try { Process.Start(info).WaitForExit(-1); }
+            try { using (Process process = Process.Start(info)) { process.WaitForExit(-1); } }
             catch (Exception) { }
         }
 

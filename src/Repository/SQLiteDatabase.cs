@@ -253,9 +253,10 @@ namespace ASRepository
             List<string> oldColumns = DatabaseAccess.GetTableColumnsInfo(this, connection, table).Select(c => c.Name).ToList();
             string newTable = table + "_" + Guid.NewGuid().ToString("N");
 
-            // an auto-increment key is SQLite's INTEGER PRIMARY KEY AUTOINCREMENT
-            List<string> definitions = info.Select(c => c.AutoIncrement ? Quote(c.Name) + " INTEGER PRIMARY KEY AUTOINCREMENT" : c.GetFormatedString(this)).ToList();
-            List<string> keys = info.Where(c => c.IsKey && !c.AutoIncrement).Select(c => c.Name).ToList();
+            // an auto-increment key is SQLite's INTEGER PRIMARY KEY AUTOINCREMENT, which is the whole key: beside other key columns it is a plain column of the key
+            bool autoIncrementKey = !info.Any(c => c.IsKey && !c.AutoIncrement);
+            List<string> definitions = info.Select(c => c.AutoIncrement && autoIncrementKey ? Quote(c.Name) + " INTEGER PRIMARY KEY AUTOINCREMENT" : c.GetFormatedString(this)).ToList();
+            List<string> keys = info.Where(c => c.IsKey && !(c.AutoIncrement && autoIncrementKey)).Select(c => c.Name).ToList();
             CreateTable(connection, newTable, definitions, keys);
 
             var copiedColumns = new Dictionary<string, string>();

@@ -153,6 +153,17 @@ namespace ASRepository.Tests
                     Engine.AddPrimaryKey(connection, "XmlCopy", new[] { "Key", "Label" });
                 }
                 Assert.Equal(new[] { true, true, false }, ColumnsOf(eDatabase.kBase, "XmlCopy").Select(c => c.IsKey));
+
+                // an auto-increment key that becomes part of a larger key
+                test.Execute("CREATE TABLE [Counters] ([Id] INTEGER PRIMARY KEY AUTOINCREMENT, [Name] text)");
+                test.Execute("INSERT INTO [Counters] ([Name]) VALUES ('first')");
+                using (DbConnection connection = Engine.CreateConnection(eDatabase.kBase))
+                {
+                    connection.Open();
+                    Engine.AddPrimaryKey(connection, "Counters", new[] { "Id", "Name" });
+                }
+                Assert.Equal(new[] { true, true }, ColumnsOf(eDatabase.kBase, "Counters").Select(c => c.IsKey));
+                Assert.Equal("1 first", Scalar(eDatabase.kBase, "SELECT [Id] || ' ' || [Name] FROM [Counters]"));
             }
         }
 
@@ -245,6 +256,13 @@ namespace ASRepository.Tests
                 Assert.True(DatabaseAccess.DeleteLine(eDatabase.kBase, "Grades", key));
                 Assert.False(DatabaseAccess.GetKeyAtRunname(eDatabase.kBase, "Grades", "Fe'360", out foundKey));
                 Assert.Equal(1L, Scalar(eDatabase.kBase, "SELECT COUNT(*) FROM [Grades]"));
+
+                // the defaults of a new line: the time of day, the date and time now, NULL for a type without one
+                test.Execute("CREATE TABLE [Shifts] ([Key] int, [Start] time, [Made] datetime, [Code] nchar(4))");
+                key = null;
+                Assert.True(DatabaseAccess.AppendNewLine(eDatabase.kBase, "Shifts", ref key, false));
+                Assert.Equal(1L, Scalar(eDatabase.kBase, "SELECT COUNT(*) FROM [Shifts] WHERE [Start] LIKE '__:__:__' AND [Code] IS NULL"));
+                Assert.InRange((DateTime.Now - (DateTime)Scalar(eDatabase.kBase, "SELECT [Made] FROM [Shifts]")).TotalMinutes, 0, 2);
             }
         }
 
@@ -274,6 +292,8 @@ namespace ASRepository.Tests
                 Assert.True(DatabaseAccess.GetColumnValues(eDatabase.kBase, "Plates", "[Thickness] < 15", null, 1, out values));
                 Assert.Equal(new object[] { "P10", "P12" }, values);
                 Assert.False(DatabaseAccess.GetColumnValues(eDatabase.kBase, "Plates", "[Thickness] > 20", null, 1, out values));
+                Assert.True(DatabaseAccess.GetColumnValues(eDatabase.kBase, "Plates", "[Thickness] > 10", "[Thickness] DESC", 1, out values));
+                Assert.Equal(new object[] { "P15", "P12" }, values);
             }
         }
 
@@ -425,7 +445,7 @@ namespace ASRepository.Tests
         }
 
         [Fact]
-        public void MergeTables_UpdatesTheRowsThatExistAndInsertsTheRest()
+        public void MergeTables_UpdatesTheRowsThatExistAndInsertsTheRest_DeleteTableRowsFailsAloud()
         {
             using (var source = new TestDatabase(eDatabase.kCustom))
             using (var target = new TestDatabase(eDatabase.kBase))
@@ -441,11 +461,24 @@ namespace ASRepository.Tests
                     sourceConnection.Open();
                     targetConnection.Open();
                     DatabaseAccess.MergeTables(Engine, sourceConnection, "Anchors", Engine, targetConnection, "Anchors");
+
+                    // without a key a row is matched by all its values
+                    source.Execute("CREATE TABLE [Notes] ([Text] varchar(50))");
+                    source.Execute("INSERT INTO [Notes] VALUES ('b'), ('c')");
+                    target.Execute("CREATE TABLE [Notes] ([Text] varchar(50))");
+                    target.Execute("INSERT INTO [Notes] VALUES ('a'), ('b')");
+                    DatabaseAccess.MergeTables(Engine, sourceConnection, "Notes", Engine, targetConnection, "Notes");
+
+                    // a delete that fails is not taken for done
+                    target.Execute("CREATE TABLE [Bare] ([Name] varchar(50))");
+                    Assert.ThrowsAny<DbException>(() => DatabaseAccess.DeleteTableRows(Engine, sourceConnection, "Anchors", Engine, targetConnection, "Bare"));
                 }
 
                 DataRow[] rows;
                 Assert.True(DatabaseAccess.GetTableValues(eDatabase.kBase, "SELECT [Key], [RunName] FROM [Anchors] ORDER BY [Key]", out rows));
                 Assert.Equal(new object[] { 1, "A1 new", 2, "A2", 3, "A3" }, rows.SelectMany(r => r.ItemArray));
+                Assert.True(DatabaseAccess.GetTableValues(eDatabase.kBase, "SELECT [Text] FROM [Notes] ORDER BY [Text]", out rows));
+                Assert.Equal(new object[] { "a", "b", "c" }, rows.Select(r => r[0]));
             }
         }
     }

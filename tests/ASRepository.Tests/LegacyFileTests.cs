@@ -52,6 +52,20 @@ namespace ASRepository.Tests
 
                 Assert.Equal(string.Empty, DatabaseMigration.MigrateMdb(mdb));
                 Assert.False(File.Exists(Path.ChangeExtension(mdb, TestDatabase.Engine.GetDatabaseFileExtension())));
+
+                // no converter where Process.Start looks (the tests' folder is the current one): nothing converted either
+                string legacy = Path.Combine(test.Folder, "Legacy.mdb");
+                TestDatabase.Engine.CreateDatabaseFile(new DbFile(legacy), eDatabaseType.kBlank);
+                string oldFolder = Directory.GetCurrentDirectory();
+                try
+                {
+                    Directory.SetCurrentDirectory(test.Folder);
+                    Assert.Equal(string.Empty, DatabaseMigration.MigrateMdb(legacy));
+                }
+                finally
+                {
+                    Directory.SetCurrentDirectory(oldFolder);
+                }
             }
         }
 
@@ -62,6 +76,11 @@ namespace ASRepository.Tests
             {
                 test.Execute("CREATE TABLE [Things] ([Key] int)");
 
+                // a locked file is used as it is
+                using (File.Open(test.Path_, FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    Assert.Equal(test.Path_, DatabaseMigration.CreateFileCopy(test.Path_));
+                }
                 string copy = DatabaseMigration.CreateFileCopy(test.Path_);
 
                 Assert.NotEqual(test.Path_, copy);
@@ -100,6 +119,13 @@ namespace ASRepository.Tests
                     // the connection fails and the file is older: backed up
                     Assert.Equal(oldBackup, DatabaseMigration.CreateDBBackupForOldSQLVersions(oldFile));
                     Assert.Equal(File.ReadAllBytes(oldFile), File.ReadAllBytes(oldBackup));
+
+                    // a locked file is not backed up: it is used as it is
+                    File.Delete(oldBackup);
+                    using (File.Open(oldFile, FileMode.Open, FileAccess.Read, FileShare.None))
+                    {
+                        Assert.Equal(oldFile, DatabaseMigration.CreateDBBackupForOldSQLVersions(oldFile));
+                    }
                 }
                 finally
                 {

@@ -105,6 +105,10 @@ namespace ASRepository.Tests
                 Assert.Empty(Keys(new SelByPropValue<INFO, double>("Key", 2.0001)));
                 Assert.Equal(new[] { 1, 3 }, Keys(new SelByPropValues<INFO, string>("Short", new[] { "welds", "materials" })).OrderBy(k => k));
                 Assert.Equal(new[] { 3 }, Keys(new SelByMultipleProps<INFO>(new[] { "Long", "Short" }, new object[] { "B", "welds" })));
+                // decimal and float values compare as doubles too
+                Assert.Equal(new[] { 2 }, Keys(new SelByPropValue<INFO, decimal>("Key", 2m)));
+                Assert.Equal(new[] { 1, 3 }, Keys(new SelByPropValues<INFO, float>("Key", new[] { 1f, 3f })).OrderBy(k => k));
+                Assert.Equal(new[] { 3 }, Keys(new SelByMultipleProps<INFO>(new[] { "Key", "Short" }, new object[] { 3m, "welds" })));
             }
         }
 
@@ -121,6 +125,8 @@ namespace ASRepository.Tests
                 Assert.Equal(3, Single(new SingleSelByPropValue<INFO, string>("Short", "welds")).Key);
                 Assert.Equal(2, Single(new SingleSelByMultipleProps<INFO>(new[] { "Long", "Short" }, new object[] { "b", "BOLTS" })).Key);
                 Assert.Null(Single(new SingleSelByMultipleProps<INFO>(new[] { "Long", "Short" }, new object[] { "a", "BOLTS" })));
+                Assert.Equal(3, Single(new SingleSelByPropValue<INFO, decimal>("Key", 3m)).Key);
+                Assert.Equal(2, Single(new SingleSelByMultipleProps<INFO>(new[] { "Key" }, new object[] { 2f })).Key);
             }
         }
 

@@ -243,11 +243,11 @@ namespace ASRepository.Migration
                         foreach (ColumnInfo key in keys)
                         {
                             DbParameter par = dbCommand.CreateParameter();
-                            par.ParameterName = "@"+key.Name;
+                            par.ParameterName = "@Key" + dbCommand.Parameters.Count;
                             par.DbType = key.GetDbTypeFromDataType();
                             par.Value = key.Value;
                             dbCommand.Parameters.Add(par);
-                            sb.AppendFormat("{0}={1} AND ", key.Name, par.ParameterName);
+                            sb.AppendFormat("{0}={1} AND ", cmdBuilder.QuoteIdentifier(key.Name), par.ParameterName);
                         }
                         sb.Remove(sb.Length - 5, 5);
                     }

@@ -27,7 +27,7 @@ namespace ASRepository.Migration
                 startInfo.CreateNoWindow = true;
                 try
                 {
-                    Process proc = Process.Start(startInfo);
+                    using Process proc = Process.Start(startInfo);
                     if (proc.WaitForExit(-1))
                     {
                         if (proc.ExitCode != 0)
@@ -46,6 +46,7 @@ namespace ASRepository.Migration
                 }
                 catch (System.Exception)
                 {
+                    destDb = string.Empty;
                 }
             }
 
@@ -76,11 +77,13 @@ namespace ASRepository.Migration
                         }
                         catch (System.IO.IOException)
                         {//may be it just locked we just use it.
+                            mdfCopyPath = mdfPath;
                         }
                     }
                 }
                 catch (System.Exception)
                 {
+                    mdfCopyPath = mdfPath;
                 }
             }
             return mdfCopyPath;
@@ -116,10 +119,12 @@ namespace ASRepository.Migration
                             }
                             catch (System.IO.IOException)
                             {//may be it just locked we just use it.
+                                mdfDBBackupPath = mdfPath;
                             }
                         }
                         catch (System.Exception)
                         {
+                            mdfDBBackupPath = mdfPath;
                         }
                     }
                 }

@@ -302,6 +302,9 @@ namespace ASRepository.Migration
                 int IndexInObj = dataset.Tables[tableName].Columns.IndexOf("ObjQualifier" + i.ToString());
                 if (IndexInObj < 0)
                   IndexInObj = dataset.Tables[tableName].Columns.IndexOf("ObjectQualifier" + i.ToString());
+                // an item without a qualifier holds nothing to copy: the next items of the row still are
+                if (IndexInObj < 0 || row.IsNull(IndexInObj))
+                  continue;
                 int iobjq = (int)row[IndexInObj];
 
                 int IndexInMR = dataset.Tables[tableName].Columns.IndexOf("ModelRole" + i.ToString());
@@ -643,7 +646,7 @@ namespace ASRepository.Migration
           foreach (DataRow row in dataset.Tables[tableName].Rows)
           {
             //Количество значений в записи
-            int coun = (int)row[IndexInId];
+            int coun = row.IsNull(IndexInId) ? 0 : (int)row[IndexInId];
             if (coun > MaxIt)
               MaxIt = coun;
             for (int i = 1; i < coun + 1; i++)
@@ -651,7 +654,7 @@ namespace ASRepository.Migration
               try
               {
                 int IndexInObj = dataset.Tables[tableName].Columns.IndexOf("Request" + i.ToString());
-                double iobj = (double)row[IndexInObj];
+                double iobj = Convert.ToDouble(row[IndexInObj]);
                 if (iobj == 0)
                   continue;
 
