@@ -27,19 +27,19 @@ namespace ASRepository
       }
       else if (dataType == "decimal")
       {
-        retval = (decimal)0;
+        retval = 0m;
       }
       else if (dataType == "float")
       {
-        retval = (float)0;
+        retval = 0f;
       }
       else if (dataType == "real")
       {
-        retval = (float)0;
+        retval = 0f;
       }
       else if (dataType == "double")
       {
-        retval = (double)0;
+        retval = 0d;
       }
       else if (dataType == "time" || dataType == "timestamp")
       {
@@ -75,7 +75,7 @@ namespace ASRepository
       }
       else if (dataType == "bigint")
       {
-        retval = (long)0;
+        retval = 0L;
       }
       else if (dataType == "bit")
       {
@@ -425,7 +425,7 @@ namespace ASRepository
                 string.Join(",", params_.Values.Select(c => c.ParameterName))
             );
 
-            comm.CommandText = insertComm.ToString();
+            comm.CommandText = insertComm;
             comm.Parameters.AddRange(params_.Values.ToArray());
 
             int nRowsAffected = comm.ExecuteNonQuery();
@@ -692,9 +692,9 @@ namespace ASRepository
         EncloseAndEscape(ref strKey);
       }
 
-      string qery = $"delete from {QuoteName(tablename)} where [Key] = {strKey}";
+      string query = $"delete from {QuoteName(tablename)} where [Key] = {strKey}";
 
-      bool retVal = ExecuteSQLStatement(db, qery);
+      bool retVal = ExecuteSQLStatement(db, query);
       resetDataCache(db, tablename);
       return retVal;
     }
@@ -739,7 +739,6 @@ namespace ASRepository
           if (GetTableColumnValue(eDatabase.kSettings, "Default_INT", "Key", m_sccDefaultNewKeyValue, 1, out ovalue))
           {
             nextAvailableKey = (int)ovalue;
-            var endAvailableKey = (int)ovalue;
             prefix = "_";
           }
         }
@@ -922,23 +921,19 @@ namespace ASRepository
       var dynLoader = DatabaseFactory.CreateDatabase();
       using (DbConnection conn = dynLoader.CreateConnection(db))
       {
-        using (var commBuild = dynLoader.CreateCommandBuilder())
+        using (var comm = dynLoader.CreateCommand(sqlQuery, conn))
         {
-          var query = sqlQuery;
-          using (var comm = dynLoader.CreateCommand(query, conn))
+          conn.Open();
+          using (DbDataReader dr = comm.ExecuteReader())
           {
-            conn.Open();
-            using (DbDataReader dr = comm.ExecuteReader())
+            if (dr.HasRows)
             {
-              if (dr.HasRows)
-              {
-                var t = new DataTable();
-                RowsLoader.Load(t, dr);
+              var t = new DataTable();
+              RowsLoader.Load(t, dr);
 
-                rows = new DataRow[t.Rows.Count];
-                t.Rows.CopyTo(rows, 0);
-                bRetOk = true;
-              }
+              rows = new DataRow[t.Rows.Count];
+              t.Rows.CopyTo(rows, 0);
+              bRetOk = true;
             }
           }
         }
@@ -1274,8 +1269,7 @@ namespace ASRepository
         if (retVal)
         {
           retVal = false;
-          string sel = whereClause;
-          DataRow[] rows = cache.Select(sel, orderByClause);
+          DataRow[] rows = cache.Select(whereClause, orderByClause);
           if (rows.Length > 0 && rows[0].ItemArray.Count() > nColumn)
           {
             values = new object[rows.Length];
@@ -1444,7 +1438,7 @@ namespace ASRepository
       var commandBuilder = db.CreateCommandBuilder();
       var quotedTable = commandBuilder.QuoteIdentifier(table);
       var selectCommand = "SELECT * FROM " + quotedTable;
-      var groups = new List<ColumnInfo>();
+      var columns = new List<ColumnInfo>();
 
       using (var comm = connection.CreateCommand())
       {
@@ -1465,7 +1459,7 @@ namespace ASRepository
             col.AutoIncrement = (bool)schemaRow[schemaTable.Columns["IsAutoIncrement"]];
             col.Unique = (bool)schemaRow[schemaTable.Columns["IsUnique"]];
             col.IsKey = (bool)schemaRow[schemaTable.Columns["IsKey"]];
-            groups.Add(col);
+            columns.Add(col);
           }
         }
       }
@@ -1474,18 +1468,18 @@ namespace ASRepository
       var row = 0;
       var columnSchema = connection.GetSchema("Columns", new[] { null, null, table, null });
       // probably a bug in the adapter because it return tables and column schema in the first row.
-      if (columnSchema.Rows.Count == groups.Count)
+      if (columnSchema.Rows.Count == columns.Count)
       {
         foreach (DataRow schema in columnSchema.Rows)
         {
           string def = string.Format(CultureInfo.InvariantCulture, "{0}", schema[columnSchema.Columns["column_default"]] ?? string.Empty);
           if (def.Count() > 0)
           {
-            groups[row].Default = def;
+            columns[row].Default = def;
           }
           else
           {
-            groups[row].Default = null;
+            columns[row].Default = null;
           }
 
           row++;
@@ -1501,7 +1495,7 @@ namespace ASRepository
         if (constraintName.StartsWith("UQ_"))
         {
           var colName = schema[tableConstrain.Columns["column_name"]].ToString();
-          var columnInfo = groups.Where(c => string.Equals(c.Name, colName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
+          var columnInfo = columns.Where(c => string.Equals(c.Name, colName, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
           if (columnInfo != null)
           {
             columnInfo.Unique = true;
@@ -1509,7 +1503,7 @@ namespace ASRepository
         }
       }
 
-      return groups;
+      return columns;
     }
 
     static public void CopyTable(IDatabase srcDb, DbConnection srcConn, string srcTable, IDatabase targetDb, DbConnection targetConn, string targetTable)
@@ -1524,8 +1518,8 @@ namespace ASRepository
         targetDb.CreateTable(targetConn, targetTable, colsFormated, colsIndex);
         using (var commBuild = targetDb.CreateCommandBuilder())
         {
-          string quotedTabled = commBuild.QuoteIdentifier(srcTable);
-          string selectCommand = string.Format("SELECT * FROM {0}", quotedTabled);
+          string quotedSource = commBuild.QuoteIdentifier(srcTable);
+          string selectCommand = string.Format("SELECT * FROM {0}", quotedSource);
           //Copy table contents
           using (var table = new DataTable())
           {
@@ -1556,8 +1550,8 @@ namespace ASRepository
       {
 
         var columnNames = string.Join(",", colNames.Select(c => commBuild.QuoteIdentifier(c)).ToArray());
-        var quotedKeyColumnName = commBuild.QuoteIdentifier(table);
-        string selectCommand = string.Format("SELECT {0} FROM {1}", columnNames, quotedKeyColumnName);
+        var quotedTable = commBuild.QuoteIdentifier(table);
+        string selectCommand = string.Format("SELECT {0} FROM {1}", columnNames, quotedTable);
 
         using (var adapter = db.CreateDataAdapter(selectCommand, conn))
         {
@@ -1607,36 +1601,36 @@ namespace ASRepository
 
     static string BuildParametricSetClause(DbCommandBuilder commBuild, IEnumerable<ColumnInfo> columns, Dictionary<string, DbParameter> mapColNameParam)
     {
-      var whereClause = new StringBuilder();
+      var setClause = new StringBuilder();
       int ix = 0;
-      foreach (var key in columns)
+      foreach (var column in columns)
       {
         if (ix == 0)
         {
-          whereClause.Append(" SET ");
+          setClause.Append(" SET ");
         }
         else
         {
-          whereClause.Append(", ");
+          setClause.Append(", ");
         }
         ix++;
 
-        whereClause.Append(commBuild.QuoteIdentifier(key.Name));
-        whereClause.Append(" = ");
+        setClause.Append(commBuild.QuoteIdentifier(column.Name));
+        setClause.Append(" = ");
         DbParameter param;
-        if (mapColNameParam.TryGetValue(key.Name, out param))
+        if (mapColNameParam.TryGetValue(column.Name, out param))
         {
-          whereClause.Append(param.ParameterName);
+          setClause.Append(param.ParameterName);
         }
         else
         {
-          whereClause.Length = 0;
-          whereClause.Capacity = 0; // make it null
+          setClause.Length = 0;
+          setClause.Capacity = 0; // make it null
           break;
         }
       }
 
-      return whereClause.ToString();
+      return setClause.ToString();
     }
 
     public static Dictionary<string, DbParameter> GetParametersForColumns(IEnumerable<ColumnInfo> columns, DbCommand command, int startParamIdx = 0)
@@ -1792,7 +1786,7 @@ namespace ASRepository
 
     static string EncloseAndEscape(object strIn)
     {
-      string inS = new string(strIn.ToString().ToArray());
+      string inS = strIn.ToString();
       if (strIn is string)
       {
         if (inS.StartsWith("'") && inS.EndsWith("'"))
@@ -1833,12 +1827,12 @@ namespace ASRepository
     }
     #endregion
 
-    #region supersMetho
+    #region Identifiers
     public static bool IsValidIdentifier(string identifier)
     {
-      var notValidChr = new Regex(
+      var validIdentifier = new Regex(
           @"^[\p{L}_][\p{L}\p{N}@$#_]{0,127}$");
-      return notValidChr.IsMatch(identifier);
+      return validIdentifier.IsMatch(identifier);
     }
 
     #endregion
