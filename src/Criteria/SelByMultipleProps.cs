@@ -18,10 +18,10 @@ namespace ASRepository.Criteria
 
         public IQueryable<T> BuildQueryOver(IQueryable<T> queryableBase)
         {
-            System.Linq.IQueryable<T> queryReturn = null;
+            IQueryable<T> queryReturn = null;
             int length = _propsNames.Length;
-            int length2 = _values.Length;
-            if (length == length2)
+            int valuesLength = _values.Length;
+            if (length == valuesLength)
             {
                 // Build a lambda expression for each property = value
                 var parameterExpression = Expression.Parameter(typeof(T), "obj");
@@ -49,8 +49,8 @@ namespace ASRepository.Criteria
                         double dblValue = Convert.ToDouble(_values[i]);
                         // compared as doubles, whatever the numeric type of the value
                         compareLambExpression = Expression.Convert(lhsExpression, typeof(double));
-                        var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
-                        var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
+                        var rhsLeftPartExpr = Expression.Constant(dblValue - ASRepositoryUtils.EpsQueryWithFloat);
+                        var rhsRightPartExpr = Expression.Constant(dblValue + ASRepositoryUtils.EpsQueryWithFloat);
                         var lhsLeftPartExpr = Expression.LessThan(
                                     rhsLeftPartExpr,
                                     compareLambExpression);

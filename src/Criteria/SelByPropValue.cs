@@ -66,8 +66,8 @@ namespace ASRepository.Criteria
                 double dblValue = Convert.ToDouble(_value);
                 // compared as doubles, whatever the numeric type of the value
                 compareLambExpression = Expression.Convert(lhsExpression, typeof(double));
-                var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
-                var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
+                var rhsLeftPartExpr = Expression.Constant(dblValue - ASRepositoryUtils.EpsQueryWithFloat);
+                var rhsRightPartExpr = Expression.Constant(dblValue + ASRepositoryUtils.EpsQueryWithFloat);
                 var lhsLeftPartExpr = Expression.LessThan(
                             rhsLeftPartExpr,
                             compareLambExpression);

@@ -18,10 +18,9 @@ namespace ASRepository.Criteria
 
         public IQueryable<T> BuildQueryOver(IQueryable<T> queryableBase)
         {
-            int length2 = _values.Length;
             var parameterExpression = Expression.Parameter(typeof(T), "obj");
             Expression filterExpression = null;
-            for (int i = 0; i < length2; i++)
+            for (int i = 0; i < _values.Length; i++)
             {
                 //x => x.PropValueName == PropValue
                 MemberExpression lhsExpression = Expression.Property(parameterExpression, _propName);
@@ -45,8 +44,8 @@ namespace ASRepository.Criteria
                     double dblValue = Convert.ToDouble(_values[i]);
                     // compared as doubles, whatever the numeric type of the value
                     compareLambExpression = Expression.Convert(lhsExpression, typeof(double));
-                    var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
-                    var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
+                    var rhsLeftPartExpr = Expression.Constant(dblValue - ASRepositoryUtils.EpsQueryWithFloat);
+                    var rhsRightPartExpr = Expression.Constant(dblValue + ASRepositoryUtils.EpsQueryWithFloat);
                     var lhsLeftPartExpr = Expression.LessThan(
                                 rhsLeftPartExpr,
                                 compareLambExpression);

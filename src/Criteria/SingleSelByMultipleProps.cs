@@ -20,8 +20,8 @@ namespace ASRepository.Criteria
         {
             T returnObj = null;
             int length = _propsNames.Length;
-            int length2 = _values.Length;
-            if (length == length2)
+            int valuesLength = _values.Length;
+            if (length == valuesLength)
             {
                 var parameterExpression = Expression.Parameter(typeof(T), "obj");
                 Expression lambExpression = null;
@@ -47,8 +47,8 @@ namespace ASRepository.Criteria
                         double dblValue = Convert.ToDouble(_values[i]);
                         // compared as doubles, whatever the numeric type of the value
                         compareLambExpression = Expression.Convert(lhsExpression, typeof(double));
-                        var rhsLeftPartExpr = Expression.Constant(dblValue - 0.00001);
-                        var rhsRightPartExpr = Expression.Constant(dblValue + 0.00001);
+                        var rhsLeftPartExpr = Expression.Constant(dblValue - ASRepositoryUtils.EpsQueryWithFloat);
+                        var rhsRightPartExpr = Expression.Constant(dblValue + ASRepositoryUtils.EpsQueryWithFloat);
                         var lhsLeftPartExpr = Expression.LessThan(
                                     rhsLeftPartExpr,
                                     compareLambExpression);
