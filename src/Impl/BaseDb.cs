@@ -167,7 +167,7 @@ namespace ASRepository.Impl
             modelBuilder.Entity<UpdateDataTypeInfo>().HasMany(e => e.UpdateStructureInfoes).WithOptional(e => e.UpdateDataTypeInfo).HasForeignKey(e => e.FieldType);
             #endregion
 
-            Database.SetInitializer<BaseDb>((IDatabaseInitializer<BaseDb>)RepositorySettings.Instance.Initializer);
+            Database.SetInitializer<BaseDb>(RepositorySettings.Instance.Initializer);
         }
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder)

@@ -22,20 +22,13 @@ namespace ASRepository.Impl
 
         private static void AddLocalization(DbModelBuilder modelBuilder)
         {
-            String propName = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileMasterTable", "RunName");
-            modelBuilder.Entity<ProfileMasterTable>().Property(p => p.RunName).HasColumnName(propName);
-            String propName1 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "CompoundMasterTable", "CompoundClassRunName");
-            modelBuilder.Entity<CompoundMasterTable>().Property(p => p.CompoundClassRunName).HasColumnName(propName1);
-            String propName2 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamicClassDesc", "ClassDesc");
-            modelBuilder.Entity<ProfileDynamicClassDesc>().Property(p => p.ClassDesc).HasColumnName(propName2);
-            String propName3 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamicSubtype", "Description");
-            modelBuilder.Entity<ProfileDynamicSubtype>().Property(p => p.Description).HasColumnName(propName3);
-            String propName4 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamic", "ClassDesc");
-            modelBuilder.Entity<ProfileDynamic>().Property(p => p.ClassDesc).HasColumnName(propName4);
-            String propName5 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileShapeRunName", "RunName");
-            modelBuilder.Entity<ProfileShapeRunName>().Property(p => p.RunName).HasColumnName(propName5);
-            String propName6 = DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileSubtypes", "Description");
-            modelBuilder.Entity<ProfileSubtype>().Property(p => p.Description).HasColumnName(propName6);
+            modelBuilder.Entity<ProfileMasterTable>().Property(p => p.RunName).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileMasterTable", "RunName"));
+            modelBuilder.Entity<CompoundMasterTable>().Property(p => p.CompoundClassRunName).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "CompoundMasterTable", "CompoundClassRunName"));
+            modelBuilder.Entity<ProfileDynamicClassDesc>().Property(p => p.ClassDesc).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamicClassDesc", "ClassDesc"));
+            modelBuilder.Entity<ProfileDynamicSubtype>().Property(p => p.Description).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamicSubtype", "Description"));
+            modelBuilder.Entity<ProfileDynamic>().Property(p => p.ClassDesc).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileDynamic", "ClassDesc"));
+            modelBuilder.Entity<ProfileShapeRunName>().Property(p => p.RunName).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileShapeRunName", "RunName"));
+            modelBuilder.Entity<ProfileSubtype>().Property(p => p.Description).HasColumnName(DatabaseLocalization.GetTranslatedColumnName(eDatabase.kProfiles, "ProfileSubtypes", "Description"));
             
                 
         }

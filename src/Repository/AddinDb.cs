@@ -160,7 +160,7 @@ namespace ASRepository.Impl
       modelBuilder.Entity<ReportCategory>().HasMany(e => e.ReportTypes).WithOptional(e => e.ReportCategory).HasForeignKey(e => e.Category);
       modelBuilder.Entity<ReportTemplate>().HasMany(e => e.Reports).WithOptional(e => e.ReportTemplate1).HasForeignKey(e => e.ReportTemplate);
 
-      Database.SetInitializer<AddinDb>((IDatabaseInitializer<AddinDb>)RepositorySettings.Instance.Initializer);
+      Database.SetInitializer<AddinDb>(RepositorySettings.Instance.Initializer);
     }
 
     protected override void OnModelCreating(DbModelBuilder modelBuilder)

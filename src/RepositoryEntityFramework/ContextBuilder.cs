@@ -107,9 +107,6 @@ namespace ASRepository.Impl
             modelBuilder.Entity<AutoConnectionProfile>().HasMany(e => e.AutoConnectionCategories).WithOptional(e => e.AutoConnectionProfile).HasForeignKey(e => e.Profile);
             modelBuilder.Entity<AutoConnectionProfile>().HasMany(e => e.AutoConnectionRuleSettingsProfiles).WithOptional(e => e.AutoConnectionProfile).HasForeignKey(e => e.Profile);
         }
-
-        public DSNGenericModelBuilder() {
-        }
     }
     internal class GratingsDb : ASDbContext {
 
@@ -136,7 +133,7 @@ namespace ASRepository.Impl
             modelBuilder.Entity<GratingStandardMaster>();
             modelBuilder.Entity<GratingVariableMaster>();
 
-            Database.SetInitializer((IDatabaseInitializer<GratingsDb>)RepositorySettings.Instance.Initializer);
+            Database.SetInitializer<GratingsDb>(RepositorySettings.Instance.Initializer);
         }
 
         protected override void OnModelCreating(DbModelBuilder modelBuilder) {
@@ -175,7 +172,7 @@ namespace ASRepository.Impl
 
             modelBuilder.Entity<Object_Type>();
 
-            Database.SetInitializer((IDatabaseInitializer<GTCMappingDb>)RepositorySettings.Instance.Initializer);
+            Database.SetInitializer<GTCMappingDb>(RepositorySettings.Instance.Initializer);
 
         }
         protected override void OnModelCreating(DbModelBuilder modelBuilder) {
