@@ -136,16 +136,16 @@ namespace ASRepository.Migration
         {
             foreach (string backupDB in _dbUpgradedList)
             {
-                string dbLogPath = "";
+                string logFileSuffix = "";
                 if (Path.GetExtension(backupDB) == ".mdf")  //MS SQL database
                 {
-                    dbLogPath = "_log.ldf";
+                    logFileSuffix = "_log.ldf";
                 }
                 else
                 {
-                    dbLogPath = "";
+                    logFileSuffix = "";
                 }
-                string sLogPath = Path.GetFullPath(backupDB).Replace(Path.GetExtension(backupDB), dbLogPath);
+                string sLogPath = Path.GetFullPath(backupDB).Replace(Path.GetExtension(backupDB), logFileSuffix);
                 try
                 {
                     DatabaseFactory.CreateDatabase().DetachDatabase(new DbFile(backupDB), false);

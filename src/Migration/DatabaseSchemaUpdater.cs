@@ -15,10 +15,10 @@ namespace ASRepository.Migration
 
     private DatabaseSchemaUpdater()
     {
-      var tableUpgradingMethods = typeof(DatabaseSchemaUpdater).GetMethods().Where(m => m.IsDefined(typeof(UpgradeTableAttribute))).OrderBy(m => (m.GetCustomAttribute(typeof(UpgradeTableAttribute)) as UpgradeTableAttribute).FromVersion);
+      var tableUpgradingMethods = typeof(DatabaseSchemaUpdater).GetMethods().Where(m => m.IsDefined(typeof(UpgradeTableAttribute))).OrderBy(m => m.GetCustomAttribute<UpgradeTableAttribute>().FromVersion);
       foreach (MethodInfo method in tableUpgradingMethods)
       {
-        UpgradeTableAttribute attribute = method.GetCustomAttribute(typeof(UpgradeTableAttribute)) as UpgradeTableAttribute;
+        UpgradeTableAttribute attribute = method.GetCustomAttribute<UpgradeTableAttribute>();
         List<MethodInfo> tableUpgradeMethods = null;
         if (_availableUpgrades.TryGetValue(attribute.TableName, out tableUpgradeMethods))
         {
@@ -43,7 +43,7 @@ namespace ASRepository.Migration
 
         foreach (MethodInfo method in tableUpgradeMethods)
         {
-          var attribute = method.GetCustomAttribute(typeof(UpgradeTableAttribute)) as UpgradeTableAttribute;
+          var attribute = method.GetCustomAttribute<UpgradeTableAttribute>();
           if (attribute.FromVersion >= fromVersion)
           {
             object[] parameters = new object[] { db, tableName };
@@ -221,7 +221,7 @@ namespace ASRepository.Migration
     }
 
     [UpgradeTable("XMLData", 0)]
-    public void XMLData0(eDatabase db, string tableName)
+    public void UpdateXMLData0(eDatabase db, string tableName)
     {
       // Rename XMLData to XmlData
       if (tableName == "XMLData")
@@ -232,12 +232,12 @@ namespace ASRepository.Migration
     }
 
     [UpgradeTable("DetObjQualifierSet", 0)]
-    public void DetObjQualifierSet0(eDatabase db, string tableName)
+    public void UpdateDetObjQualifierSet0(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
 
-      IDatabase dbefdatabase = DatabaseFactory.CreateDatabase();
-      using (var dbConnection = dbefdatabase.CreateConnection(db))
+      IDatabase database = DatabaseFactory.CreateDatabase();
+      using (var dbConnection = database.CreateConnection(db))
       {
         DataSet dataset = new DataSet();
 
@@ -276,85 +276,85 @@ namespace ASRepository.Migration
 
         dbConnection.Open();
         // Dispersing data from a old table into a new
-        var Cb = dbefdatabase.CreateCommandBuilder();
-        string sqlCommand = string.Format("SELECT* FROM {0}", Cb.QuoteIdentifier(tableName));
-        var Da = dbefdatabase.CreateDataAdapter(sqlCommand, dbConnection);
-        Cb.DataAdapter = Da;
-        Da.Fill(dataset, tableName);
+        var commandBuilder = database.CreateCommandBuilder();
+        string sqlCommand = string.Format("SELECT * FROM {0}", commandBuilder.QuoteIdentifier(tableName));
+        var adapter = database.CreateDataAdapter(sqlCommand, dbConnection);
+        commandBuilder.DataAdapter = adapter;
+        adapter.Fill(dataset, tableName);
 
         int countTableItem = 0;
-        int MaxIt = 0;
-        int IndexInId = dataset.Tables[tableName].Columns.IndexOf("Number of items");
+        int maxItems = 0;
+        int countIndex = dataset.Tables[tableName].Columns.IndexOf("Number of items");
 
-        if (IndexInId > 0)
+        if (countIndex > 0)
           foreach (DataRow row in dataset.Tables[tableName].Rows)
           {
             try
             {
               //Количество значений в записи
-              int coun = (int)row[IndexInId];
+              int count = (int)row[countIndex];
 
-              if (coun > MaxIt)
-                MaxIt = coun;
+              if (count > maxItems)
+                maxItems = count;
 
-              for (int i = 1; i < coun + 1; i++)
+              for (int i = 1; i < count + 1; i++)
               {
-                int IndexInObj = dataset.Tables[tableName].Columns.IndexOf("ObjQualifier" + i.ToString());
-                if (IndexInObj < 0)
-                  IndexInObj = dataset.Tables[tableName].Columns.IndexOf("ObjectQualifier" + i.ToString());
+                int qualifierIndex = dataset.Tables[tableName].Columns.IndexOf("ObjQualifier" + i.ToString());
+                if (qualifierIndex < 0)
+                  qualifierIndex = dataset.Tables[tableName].Columns.IndexOf("ObjectQualifier" + i.ToString());
                 // an item without a qualifier holds nothing to copy: the next items of the row still are
-                if (IndexInObj < 0 || row.IsNull(IndexInObj))
+                if (qualifierIndex < 0 || row.IsNull(qualifierIndex))
                   continue;
-                int iobjq = (int)row[IndexInObj];
+                int qualifier = (int)row[qualifierIndex];
 
-                int IndexInMR = dataset.Tables[tableName].Columns.IndexOf("ModelRole" + i.ToString());
-                string mr = row[IndexInMR] as string;
+                int modelRoleIndex = dataset.Tables[tableName].Columns.IndexOf("ModelRole" + i.ToString());
+                string modelRole = row[modelRoleIndex] as string;
 
-                int IndexInFl = dataset.Tables[tableName].Columns.IndexOf("Filter" + i.ToString());
-                string fl = row[IndexInFl] as string;
+                int filterIndex = dataset.Tables[tableName].Columns.IndexOf("Filter" + i.ToString());
+                string filter = row[filterIndex] as string;
 
-                int idIdDetObjQualifierSet = (int)row[0];
+                int idDetObjQualifierSet = (int)row[0];
 
                 //Подготовка sql запроса c автоинкрементом ключей
-                using (var selectCommand = dbConnection.CreateCommand())
+                using (var insertCommand = dbConnection.CreateCommand())
                 {
-                  var parameter = selectCommand.CreateParameter();
+                  var parameter = insertCommand.CreateParameter();
                   parameter.ParameterName = "@Key";
                   parameter.DbType = DbType.Int32;
                   parameter.Value = ++countTableItem;
-                  selectCommand.Parameters.Add(parameter);
-                  var parameter1 = selectCommand.CreateParameter();
+                  insertCommand.Parameters.Add(parameter);
+                  var parameter1 = insertCommand.CreateParameter();
                   parameter1.ParameterName = "@ObjQualifier";
                   parameter1.DbType = DbType.Int32;
-                  parameter1.Value = iobjq;
-                  selectCommand.Parameters.Add(parameter1);
-                  var parameter2 = selectCommand.CreateParameter();
+                  parameter1.Value = qualifier;
+                  insertCommand.Parameters.Add(parameter1);
+                  var parameter2 = insertCommand.CreateParameter();
                   parameter2.ParameterName = "@ModelRole";
                   parameter2.DbType = DbType.String;
-                  if (mr is null)
+                  if (modelRole is null)
                     parameter2.Value = DBNull.Value;
                   else
-                    parameter2.Value = mr;
-                  selectCommand.Parameters.Add(parameter2);
-                  var parameter3 = selectCommand.CreateParameter();
+                    parameter2.Value = modelRole;
+                  insertCommand.Parameters.Add(parameter2);
+                  var parameter3 = insertCommand.CreateParameter();
                   parameter3.ParameterName = "@Filter";
                   parameter3.DbType = DbType.String;
-                  if (fl is null)
+                  if (filter is null)
                     parameter3.Value = DBNull.Value;
                   else
-                    parameter3.Value = fl;
-                  selectCommand.Parameters.Add(parameter3);
-                  var parameter4 = selectCommand.CreateParameter();
+                    parameter3.Value = filter;
+                  insertCommand.Parameters.Add(parameter3);
+                  var parameter4 = insertCommand.CreateParameter();
                   parameter4.ParameterName = "@IdDetObjQualifierSet";
                   parameter4.DbType = DbType.Int32;
-                  parameter4.Value = idIdDetObjQualifierSet;
-                  selectCommand.Parameters.Add(parameter4);
+                  parameter4.Value = idDetObjQualifierSet;
+                  insertCommand.Parameters.Add(parameter4);
 
                   string sql = $"INSERT INTO DetObjQualifierSetItem([Key], ObjQualifier, ModelRole, Filter, IdDetObjQualifierSet)" +
                       $" VALUES (@Key, @ObjQualifier, @ModelRole, @Filter, @IdDetObjQualifierSet)";
 
-                  selectCommand.CommandText = sql;
-                  selectCommand.ExecuteNonQuery();
+                  insertCommand.CommandText = sql;
+                  insertCommand.ExecuteNonQuery();
                 }
               }
             }
@@ -364,22 +364,22 @@ namespace ASRepository.Migration
           }
 
         // Deleting columns in the old table
-        for (int i = 1; i < MaxIt + 1; i++)
+        for (int i = 1; i < maxItems + 1; i++)
         {
           try
           {
-            dbefdatabase.RemoveColumn(dbConnection, tableName, "ObjQualifier" + i.ToString());
-            dbefdatabase.RemoveColumn(dbConnection, tableName, "ModelRole" + i.ToString());
-            dbefdatabase.RemoveColumn(dbConnection, tableName, "Filter" + i.ToString());
+            database.RemoveColumn(dbConnection, tableName, "ObjQualifier" + i.ToString());
+            database.RemoveColumn(dbConnection, tableName, "ModelRole" + i.ToString());
+            database.RemoveColumn(dbConnection, tableName, "Filter" + i.ToString());
           }
           catch (Exception) { }
         }
-        dbefdatabase.RemoveColumn(dbConnection, tableName, "Number of items");
+        database.RemoveColumn(dbConnection, tableName, "Number of items");
       }
     }
 
     [UpgradeTable("RulesDllSigned", 0)]
-    public void updateRulesDllSigned0(eDatabase db, string tableName)
+    public void UpdateRulesDllSigned0(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
 
@@ -399,15 +399,15 @@ namespace ASRepository.Migration
         mUtils.RemoveColumn(tableName, "FileName X64");
 
         //parse table and set Tech for each row
-        IDatabase dbefdatabase = DatabaseFactory.CreateDatabase();
-        using (var dbConnection = dbefdatabase.CreateConnection(db))
+        IDatabase database = DatabaseFactory.CreateDatabase();
+        using (var dbConnection = database.CreateConnection(db))
         {
           DataSet dataset = new DataSet();
-          var Cb = dbefdatabase.CreateCommandBuilder();
-          string sqlCommand = string.Format("SELECT* FROM {0}", Cb.QuoteIdentifier(tableName));
-          var Da = dbefdatabase.CreateDataAdapter(sqlCommand, dbConnection);
-          Cb.DataAdapter = Da;
-          Da.Fill(dataset, tableName);
+          var commandBuilder = database.CreateCommandBuilder();
+          string sqlCommand = string.Format("SELECT * FROM {0}", commandBuilder.QuoteIdentifier(tableName));
+          var adapter = database.CreateDataAdapter(sqlCommand, dbConnection);
+          commandBuilder.DataAdapter = adapter;
+          adapter.Fill(dataset, tableName);
 
           foreach (DataRow row in dataset.Tables[tableName].Rows)
           {
@@ -420,7 +420,7 @@ namespace ASRepository.Migration
               fileName = Path.Combine(Autodesk.AdvanceSteel.ASSettings.ASSettingsUtils.AdvanceSteelJointPath, fileName);
               try
               {
-                AssemblyName assemblyName = AssemblyName.GetAssemblyName(fileName);
+                AssemblyName.GetAssemblyName(fileName);
                 nFlag = 1;   // NET
               }
               catch (BadImageFormatException)
@@ -436,13 +436,13 @@ namespace ASRepository.Migration
           }
 
           // Save changed data to Database
-          Da.Update(dataset, tableName);
+          adapter.Update(dataset, tableName);
         }
       }
     }
 
     [UpgradeTable("RulesDllSigned", 1)]
-    public void updateRulesDllSigned1(eDatabase db, string tableName)
+    public void UpdateRulesDllSigned1(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
 
@@ -455,15 +455,15 @@ namespace ASRepository.Migration
 
       try
       {
-        IDatabase idatabase = DatabaseFactory.CreateDatabase();
-        using (var connection = idatabase.CreateConnection(db))
+        IDatabase database = DatabaseFactory.CreateDatabase();
+        using (var connection = database.CreateConnection(db))
         {
           connection.Open();
-          var columns = DatabaseAccess.GetTableColumnsInfo(idatabase, connection, tableName);
-          ColumnInfo currColuminfo = Enumerable.FirstOrDefault(columns, currCI => currCI.Name == "Key");
-          if (currColuminfo != null && !currColuminfo.IsKey)
+          var columns = DatabaseAccess.GetTableColumnsInfo(database, connection, tableName);
+          ColumnInfo keyColumn = columns.FirstOrDefault(c => c.Name == "Key");
+          if (keyColumn != null && !keyColumn.IsKey)
           {
-            idatabase.AddPrimaryKey(connection, tableName, new List<string>() { "Key" });
+            database.AddPrimaryKey(connection, tableName, new List<string>() { "Key" });
           }
           connection.Close();
         }
@@ -500,12 +500,12 @@ namespace ASRepository.Migration
     {
       MigrationUtils mUtils = new MigrationUtils(db);
 
-      List<string> columNames = mUtils.GetTableColumnNames(tableName);
+      List<string> columnNames = mUtils.GetTableColumnNames(tableName);
 
       // remove replaced columns
       foreach (string columnName in columnsToRemove)
       {
-        if (columNames.Contains(columnName))
+        if (columnNames.Contains(columnName))
         {
           mUtils.RemoveColumn(tableName, columnName);
         }
@@ -514,7 +514,7 @@ namespace ASRepository.Migration
       // rename columns with changed names
       for (var i = 0; i < columnsToRename.Length; i++)
       {
-        if (columNames.Contains(columnsToRename[i][0]))
+        if (columnNames.Contains(columnsToRename[i][0]))
         {
           mUtils.RenameColumn(tableName, columnsToRename[i][0], columnsToRename[i][1]);
         }
@@ -573,10 +573,10 @@ namespace ASRepository.Migration
 
         foreach (var row in rows)
         {
-          int valueInTabel = 0;
+          int valueInTable = 0;
           try
           {
-            valueInTabel = (int)(double)row[6];
+            valueInTable = (int)(double)row[6];
           }
           catch (InvalidCastException)
           {
@@ -585,9 +585,9 @@ namespace ASRepository.Migration
             // so just contiue foreach
             continue;
           }
-          if (valueInTabel != 0)
+          if (valueInTable != 0)
           {
-            column.Value = valueInTabel;
+            column.Value = valueInTable;
             for (int i = 0; i < 4; i++)
             {
               columns[i].Value = row[i];
@@ -599,12 +599,12 @@ namespace ASRepository.Migration
     }
 
     [UpgradeTable("DetailProcessScales", 0)]
-    public void DetailProcessScales0(eDatabase db, string tableName)
+    public void UpdateDetailProcessScales0(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
 
-      IDatabase dbefdatabase = DatabaseFactory.CreateDatabase();
-      using (var dbConnection = dbefdatabase.CreateConnection(db))
+      IDatabase database = DatabaseFactory.CreateDatabase();
+      using (var dbConnection = database.CreateConnection(db))
       {
         DataSet dataset = new DataSet();
 
@@ -633,57 +633,57 @@ namespace ASRepository.Migration
 
         dbConnection.Open();
         // Dispersing data from a old table into a new
-        var Cb = dbefdatabase.CreateCommandBuilder();
-        string sqlCommand = string.Format("SELECT* FROM {0}", Cb.QuoteIdentifier(tableName));
-        var Da = dbefdatabase.CreateDataAdapter(sqlCommand, dbConnection);
-        Cb.DataAdapter = Da;
-        Da.Fill(dataset, tableName);
+        var commandBuilder = database.CreateCommandBuilder();
+        string sqlCommand = string.Format("SELECT * FROM {0}", commandBuilder.QuoteIdentifier(tableName));
+        var adapter = database.CreateDataAdapter(sqlCommand, dbConnection);
+        commandBuilder.DataAdapter = adapter;
+        adapter.Fill(dataset, tableName);
 
         int countTableItem = 0;
-        int MaxIt = 0;
-        int IndexInId = dataset.Tables[tableName].Columns.IndexOf("Number of items");
-        if (IndexInId > 0)
+        int maxItems = 0;
+        int countIndex = dataset.Tables[tableName].Columns.IndexOf("Number of items");
+        if (countIndex > 0)
           foreach (DataRow row in dataset.Tables[tableName].Rows)
           {
             //Количество значений в записи
-            int coun = row.IsNull(IndexInId) ? 0 : (int)row[IndexInId];
-            if (coun > MaxIt)
-              MaxIt = coun;
-            for (int i = 1; i < coun + 1; i++)
+            int count = row.IsNull(countIndex) ? 0 : (int)row[countIndex];
+            if (count > maxItems)
+              maxItems = count;
+            for (int i = 1; i < count + 1; i++)
             {
               try
               {
-                int IndexInObj = dataset.Tables[tableName].Columns.IndexOf("Request" + i.ToString());
-                double iobj = Convert.ToDouble(row[IndexInObj]);
-                if (iobj == 0)
+                int requestIndex = dataset.Tables[tableName].Columns.IndexOf("Request" + i.ToString());
+                double request = Convert.ToDouble(row[requestIndex]);
+                if (request == 0)
                   continue;
 
                 int idDetProcScale = (int)row[0];
 
                 //Подготовка sql запроса c автоинкрементом ключей
-                using (var selectCommand = dbConnection.CreateCommand())
+                using (var insertCommand = dbConnection.CreateCommand())
                 {
-                  var parameter = selectCommand.CreateParameter();
+                  var parameter = insertCommand.CreateParameter();
                   parameter.ParameterName = "@Key";
                   parameter.DbType = DbType.Int32;
                   parameter.Value = ++countTableItem;
-                  selectCommand.Parameters.Add(parameter);
-                  var parameter1 = selectCommand.CreateParameter();
+                  insertCommand.Parameters.Add(parameter);
+                  var parameter1 = insertCommand.CreateParameter();
                   parameter1.ParameterName = "@Request";
                   parameter1.DbType = DbType.Double;
-                  parameter1.Value = iobj;
-                  selectCommand.Parameters.Add(parameter1);
-                  var parameter2 = selectCommand.CreateParameter();
+                  parameter1.Value = request;
+                  insertCommand.Parameters.Add(parameter1);
+                  var parameter2 = insertCommand.CreateParameter();
                   parameter2.ParameterName = "@DetProcScaleId";
                   parameter2.DbType = DbType.Int32;
                   parameter2.Value = idDetProcScale;
-                  selectCommand.Parameters.Add(parameter2);
+                  insertCommand.Parameters.Add(parameter2);
 
                   string sql = $"INSERT INTO DetailProcessScalesItem([Key], Request, DetProcScaleId)" +
                       $" VALUES (@Key, @Request, @DetProcScaleId)";
 
-                  selectCommand.CommandText = sql;
-                  selectCommand.ExecuteNonQuery();
+                  insertCommand.CommandText = sql;
+                  insertCommand.ExecuteNonQuery();
                 }
               }
               catch (Exception)
@@ -693,33 +693,33 @@ namespace ASRepository.Migration
           }
 
         // Deleting columns in the old table
-        for (int i = 1; i < MaxIt + 1; i++)
+        for (int i = 1; i < maxItems + 1; i++)
         {
           try
           {
-            dbefdatabase.RemoveColumn(dbConnection, tableName, "Request" + i.ToString());
+            database.RemoveColumn(dbConnection, tableName, "Request" + i.ToString());
           }
           catch (Exception) { }
         }
-        dbefdatabase.RemoveColumn(dbConnection, tableName, "Number of items");
+        database.RemoveColumn(dbConnection, tableName, "Number of items");
       }
     }
 
     [UpgradeTable("DetAnnotationType", 0)]
-    public void updateDetAnnotationType0(eDatabase db, string tableName)
+    public void UpdateDetAnnotationType0(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
       mUtils.RenameColumn(tableName, "AnnotationTypeContentsFirst", "Content");
 
-      IDatabase idatabase = DatabaseFactory.CreateDatabase();
-      using (var dbConnection = idatabase.CreateConnection(db))
+      IDatabase database = DatabaseFactory.CreateDatabase();
+      using (var dbConnection = database.CreateConnection(db))
       {
         DataSet dataset = new DataSet();
-        var Cb = idatabase.CreateCommandBuilder();
-        string sqlCommand = string.Format("SELECT* FROM {0}", Cb.QuoteIdentifier(tableName));
-        var Da = idatabase.CreateDataAdapter(sqlCommand, dbConnection);
-        Cb.DataAdapter = Da;
-        Da.Fill(dataset, tableName);
+        var commandBuilder = database.CreateCommandBuilder();
+        string sqlCommand = string.Format("SELECT * FROM {0}", commandBuilder.QuoteIdentifier(tableName));
+        var adapter = database.CreateDataAdapter(sqlCommand, dbConnection);
+        commandBuilder.DataAdapter = adapter;
+        adapter.Fill(dataset, tableName);
 
         int MaxCount = 7;
         const int start = 4;
@@ -735,7 +735,7 @@ namespace ASRepository.Migration
           if(!string.IsNullOrEmpty(str))
             row["Content"] = str;
         }
-        Da.Update(dataset, tableName);
+        adapter.Update(dataset, tableName);
       }
       mUtils.RemoveColumn(tableName, "AnnotationTypeContents2");
       mUtils.RemoveColumn(tableName, "AnnotationTypeContents3");
@@ -746,20 +746,20 @@ namespace ASRepository.Migration
     }
 
     [UpgradeTable("DetManualAnnotationType", 0)]
-    public void updateDetManualAnnotationType0(eDatabase db, string tableName)
+    public void UpdateDetManualAnnotationType0(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
       mUtils.RenameColumn(tableName, "AnnotationTypeContentsFirst", "Content");
 
-      IDatabase idatabase = DatabaseFactory.CreateDatabase();
-      using (var dbConnection = idatabase.CreateConnection(db))
+      IDatabase database = DatabaseFactory.CreateDatabase();
+      using (var dbConnection = database.CreateConnection(db))
       {
         DataSet dataset = new DataSet();
-        var Cb = idatabase.CreateCommandBuilder();
-        string sqlCommand = string.Format("SELECT* FROM {0}", Cb.QuoteIdentifier(tableName));
-        var Da = idatabase.CreateDataAdapter(sqlCommand, dbConnection);
-        Cb.DataAdapter = Da;
-        Da.Fill(dataset, tableName);
+        var commandBuilder = database.CreateCommandBuilder();
+        string sqlCommand = string.Format("SELECT * FROM {0}", commandBuilder.QuoteIdentifier(tableName));
+        var adapter = database.CreateDataAdapter(sqlCommand, dbConnection);
+        commandBuilder.DataAdapter = adapter;
+        adapter.Fill(dataset, tableName);
 
         int MaxCount = 7;
         const int start = 5;
@@ -776,7 +776,7 @@ namespace ASRepository.Migration
             row["Content"] = str;
         }
 
-        Da.Update(dataset, tableName);
+        adapter.Update(dataset, tableName);
       }
       mUtils.RemoveColumn(tableName, "AnnotationTypeContents2");
       mUtils.RemoveColumn(tableName, "AnnotationTypeContents3");
@@ -787,20 +787,20 @@ namespace ASRepository.Migration
     }
 
     [UpgradeTable("ExplodeObjectsTo", 0)]
-    public void updateExplodeObjectsTo0(eDatabase db, string tableName)
+    public void UpdateExplodeObjectsTo0(eDatabase db, string tableName)
     {
       MigrationUtils mUtils = new MigrationUtils(db);
 
-      IDatabase idatabase = DatabaseFactory.CreateDatabase();
-      using (var dbConnection = idatabase.CreateConnection(db))
+      IDatabase database = DatabaseFactory.CreateDatabase();
+      using (var dbConnection = database.CreateConnection(db))
       {
         DataSet dataset = new DataSet();
         bool toSave = false;
-        var Cb = idatabase.CreateCommandBuilder();
-        string sqlCommand = string.Format("SELECT * FROM {0}", Cb.QuoteIdentifier(tableName));
-        var Da = idatabase.CreateDataAdapter(sqlCommand, dbConnection);
-        Cb.DataAdapter = Da;
-        Da.Fill(dataset, tableName);
+        var commandBuilder = database.CreateCommandBuilder();
+        string sqlCommand = string.Format("SELECT * FROM {0}", commandBuilder.QuoteIdentifier(tableName));
+        var adapter = database.CreateDataAdapter(sqlCommand, dbConnection);
+        commandBuilder.DataAdapter = adapter;
+        adapter.Fill(dataset, tableName);
 
         foreach (DataRow row in dataset.Tables[tableName].Rows)
         {
@@ -817,7 +817,7 @@ namespace ASRepository.Migration
         }
         if (toSave)
         {
-          Da.Update(dataset, tableName);
+          adapter.Update(dataset, tableName);
         }
       }
     }

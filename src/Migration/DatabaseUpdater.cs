@@ -69,12 +69,12 @@ namespace ASRepository.Migration
             {
                 if (DatabaseVersion.DatabasesHavingMigrations.Contains(db))
                 {
-                    bool dbhasVerTable = false;
+                    bool dbHasVersionTable = false;
                     DatabaseVersion dbCurrVer = new DatabaseVersion();
                     if (DatabaseAccess.DoesTableExists(db, DatabaseVersion.TableName))
                     {
                         dbCurrVer = GetDatabaseVersion(db);
-                        dbhasVerTable = true;
+                        dbHasVersionTable = true;
                     }
 
 
@@ -87,9 +87,9 @@ namespace ASRepository.Migration
 
                             if (ver < kv.Value)
                             {
-                                DatabaseSchemaUpdater.Instance.UpdateTableToCurrent(db, kv.Key, ver, dbhasVerTable);
+                                DatabaseSchemaUpdater.Instance.UpdateTableToCurrent(db, kv.Key, ver, dbHasVersionTable);
                                 // now need to update version in db
-                                dbhasVerTable = true;
+                                dbHasVersionTable = true;
                             }
                         }
                     }

@@ -18,7 +18,7 @@ namespace ASRepository.Migration
 
         public bool AddColumn(string table, ColumnInfo info, int index = -1)
         {            
-            bool b = true;
+            bool added = true;
             IDatabase db = DatabaseFactory.CreateDatabase();
             using (DbConnection connection = db.CreateConnection(DB))
             {
@@ -27,7 +27,7 @@ namespace ASRepository.Migration
                 List<string> colNames = cols.Select(c => c.Name).ToList();
                 if (colNames.Contains(info.Name))
                 {
-                    b = false;
+                    added = false;
                 }
                 else
                 {
@@ -66,7 +66,7 @@ namespace ASRepository.Migration
 
                 connection.Close();
             }
-            return b;
+            return added;
         }
 
         public void RemoveColumn(string table, string column)
@@ -168,19 +168,19 @@ namespace ASRepository.Migration
                     {
                         string strSql = string.Format("UPDATE {0} SET [Version] = @Version WHERE [TableName] = @TableName", builder.QuoteIdentifier(DatabaseVersion.TableName));
 
-                        DbParameter param1 = dbCommand.CreateParameter();
-                        param1.ParameterName = "@TableName";
-                        param1.DbType = DbType.String;
-                        param1.Value = kv.Key;
+                        DbParameter tableNameParam = dbCommand.CreateParameter();
+                        tableNameParam.ParameterName = "@TableName";
+                        tableNameParam.DbType = DbType.String;
+                        tableNameParam.Value = kv.Key;
 
 
-                        DbParameter param2 = dbCommand.CreateParameter();
-                        param2.ParameterName = "@Version";
-                        param2.DbType = DbType.Int32;
-                        param2.Value = kv.Value;
+                        DbParameter versionParam = dbCommand.CreateParameter();
+                        versionParam.ParameterName = "@Version";
+                        versionParam.DbType = DbType.Int32;
+                        versionParam.Value = kv.Value;
 
-                        dbCommand.Parameters.Add(param1);
-                        dbCommand.Parameters.Add(param2);
+                        dbCommand.Parameters.Add(tableNameParam);
+                        dbCommand.Parameters.Add(versionParam);
 
                         dbCommand.CommandType = CommandType.Text;
                         dbCommand.CommandText = strSql;
@@ -202,11 +202,11 @@ namespace ASRepository.Migration
 
         private string CreateBackupTable(IDatabase db, DbConnection connection, string table)
         {
-            string origTableName = table + "_backup";
+            string backupTableName = table + "_backup";
 
-            db.RenameTable(connection, table, origTableName);
+            db.RenameTable(connection, table, backupTableName);
             
-            return origTableName;
+            return backupTableName;
         }
 
         public void UpdateColumn(string table, ColumnInfo ci, List<ColumnInfo> keys= null)
@@ -280,7 +280,7 @@ namespace ASRepository.Migration
             using (DbConnection connection = db.CreateConnection(DB))
             {
                 connection.Open();
-                columns = DatabaseAccess.GetTableColumnsInfo(db, connection, table).ToList().Select(c => c.Name).ToList();
+                columns = DatabaseAccess.GetTableColumnsInfo(db, connection, table).Select(c => c.Name).ToList();
             }
             
             return columns;
