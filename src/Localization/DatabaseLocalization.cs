@@ -82,71 +82,71 @@ namespace ASRepository.Localization
 
         public static int GetLanguageIndexInInfo()
         {
-            int colCount = 0;
+            int languageIndex = 0;
             switch (ASSettingsUtils.InstalledLanguageID)
             {
-                case 1029:
-                    colCount = 5;// "Cs-CZ";
+                case (int)eLanguageID.kCzech:
+                    languageIndex = 5;// "Cs-CZ";
                     break;
-                case 1043:
-                    colCount = 2;//"Nl-NL";
+                case (int)eLanguageID.kDutch:
+                    languageIndex = 2;//"Nl-NL";
                     break;
-                case 1036:
-                    colCount = 1;// "Fr-FR";
+                case (int)eLanguageID.kFrench:
+                    languageIndex = 1;// "Fr-FR";
                     break;
-                case 3084:
-                    colCount = 8;
+                case (int)eLanguageID.kFrenchCanadian:
+                    languageIndex = 8;
                     break;
-                case 1031:
-                    colCount = 3;//"De-DE";
+                case (int)eLanguageID.kGerman:
+                    languageIndex = 3;//"De-DE";
                     break;
-                case 1045:
-                    colCount = 7;//"Pl-PL";
+                case (int)eLanguageID.kPolish:
+                    languageIndex = 7;//"Pl-PL";
                     break;
-                case 1049:
-                    colCount = 6;//"Ru-RU";
+                case (int)eLanguageID.kRussian:
+                    languageIndex = 6;//"Ru-RU";
                     break;
                 case 2052:
-                    colCount = 13;//"Zh-CN";
+                    languageIndex = 13;//"Zh-CN";
                     break;
-                case 1033:
-                    colCount = 9;//"En-US";
+                case (int)eLanguageID.kEnglishUS:
+                    languageIndex = 9;//"En-US";
                     break;
-                case 2057:
-                    colCount = 4;// Same as English
+                case (int)eLanguageID.kEnglishUK:
+                    languageIndex = 4;// Same as English
                     break;
-                case 0x0009:
-                    colCount = 10;
+                case (int)eLanguageID.kEnglishInternational:
+                    languageIndex = 10;
                     break;
-                case 0x040a:
-                    colCount = 11;
+                case (int)eLanguageID.kSpanish:
+                    languageIndex = 11;
                     break;
-                case 0x0410:
-                    colCount = 12;
+                case (int)eLanguageID.kItalian:
+                    languageIndex = 12;
                     break;
                 case 0x0411:
-                    colCount = 14;
+                    languageIndex = 14;
                     break;
-                case 0x0418:
-                    colCount = 19;
+                case (int)eLanguageID.kRomanian:
+                    languageIndex = 19;
                     break;
                 case 0x0c0a:
-                    colCount = 20;
+                    languageIndex = 20;
                     break;
                 case 0x040e:
-                    colCount = 21;
+                    languageIndex = 21;
                     break;
                 case 0x0404:
-                    colCount = 22;
+                    languageIndex = 22;
                     break;
-                case 0x0416:
-                    colCount = 25;// "Pt-BR";
+                case (int)eLanguageID.kBrasilianPortuguese:
+                    languageIndex = 25;// "Pt-BR";
                     break;
                 default: //"All other languages or dialects";
-                    colCount = 4;
+                    languageIndex = 4;
                     break;
             }
-            return colCount;
+            return languageIndex;
         }
 
         // Runs the external translator on the given database file.
