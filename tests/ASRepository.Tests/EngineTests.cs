@@ -47,7 +47,6 @@ namespace ASRepository.Tests
             return string.Join(",", columns.Select(c => c.Name));
         }
 
-        // job 1
         [Fact]
         public void Engine_CreatesAFile_PointsADatabaseAtIt_TestsAndDetachesIt()
         {
@@ -113,7 +112,6 @@ namespace ASRepository.Tests
             }
         }
 
-        // job 2
         [Fact]
         public void MigrationUtils_CreatesRenamesAndCopiesTables_AndChangesColumns()
         {
@@ -167,7 +165,6 @@ namespace ASRepository.Tests
             }
         }
 
-        // job 3
         [Fact]
         public void Lookup_FindsTablesAndColumns_AndForgetsThemOnReset()
         {
@@ -207,7 +204,6 @@ namespace ASRepository.Tests
             }
         }
 
-        // job 4
         [Fact]
         public void Records_AreInsertedReadUpdatedAndDeletedByColumnInfo()
         {
@@ -230,7 +226,6 @@ namespace ASRepository.Tests
             }
         }
 
-        // job 5
         [Fact]
         public void KeyedTable_AppendsALine_SetsAValue_FindsItByRunnameAndDeletesIt()
         {
@@ -266,7 +261,6 @@ namespace ASRepository.Tests
             }
         }
 
-        // job 6
         [Fact]
         public void ValueQueries_ReadRowsColumnsAndSingleValues()
         {
@@ -297,7 +291,6 @@ namespace ASRepository.Tests
             }
         }
 
-        // job 7
         [Fact]
         public void CopyTable_CopyContents_ReadColumnsAndDrop_InOneDatabase()
         {
